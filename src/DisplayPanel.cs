@@ -8,6 +8,7 @@ using System.Windows.Forms;
 
 namespace DownloadTool
 {
+    [TypeConverter(typeof(PropNameTypeConverter))]
     public partial class DisplayPanel : UserControl
     {
         //Параметры задания регистров экрана

@@ -1,5 +1,4 @@
 using DownloadTool;
-using Pelterel.ToolModule;
 
 namespace DownloadTool
 {
@@ -13,102 +12,6 @@ namespace DownloadTool
         NumMin,
         NumMax,
         NumUnit
-    }
-
-    public enum eUserVarId : int
-    {
-        User_Var_1_HR4 = 0,
-        User_Var_2_HR5,
-        User_Var_3_HR6,
-        User_Var_4_HR7,
-        User_Var_5_HR8,
-        User_Var_6_HR9,
-        User_Var_7_HR10,
-        User_Var_8_HR11,
-        User_Var_9_HR12,
-        User_Var_10_HR13,
-        User_Var_11_HR14,
-        User_Var_12_HR15,
-        User_Var_13_HR16,
-        User_Var_14_HR17,
-        User_Var_15_HR18,
-        User_Var_16_HR19,
-        User_Var_17_HR20,
-        User_Var_18_HR21,
-        User_Var_19_HR22,
-        User_Var_20_HR23,
-        User_Var_21_HR24,
-        User_Var_22_HR25,
-        User_Var_23_HR26,
-        User_Var_24_HR27,
-        User_Var_25_HR28,
-        User_Var_26_HR29,
-        User_Var_27_HR30,
-        User_Var_28_HR31,
-        User_Var_29_HR32,
-        User_Var_30_HR33,
-        User_Var_31_HR34,
-        User_Var_32_HR35,
-        User_Var_33_HR36,
-        User_Var_34_HR37,
-        User_Var_35_HR38,
-        User_Var_36_HR39,
-        User_Var_37_HR40,
-        User_Var_38_HR41,
-        User_Var_39_HR42,
-        User_Var_40_HR43
-    }
-
-    /// <summary>
-    /// 表示式類型
-    /// </summary>
-    public enum eOperationType : int
-    {
-        /// <summary>
-        /// A + B
-        /// </summary>
-        A_PLUS_B,
-
-        /// <summary>
-        /// A - B
-        /// </summary>
-        A_MINUS_B,
-
-        /// <summary>
-        /// A × B
-        /// </summary>
-        A_MUL_B,
-
-        /// <summary>
-        /// A ÷ B
-        /// </summary>
-        A_DIV_B,
-
-        /// <summary>
-        /// A > B
-        /// </summary>
-        A_MORE_B,
-
-        /// <summary>
-        /// A  &lt; B
-        /// </summary>
-        A_LESS_B,
-
-        /// <summary>
-        /// A ≥ B
-        /// </summary>
-        A_MORE_OR_EQUAL_B,
-
-        /// <summary>
-        /// A ≤ B
-        /// </summary>
-        A_LESS_OR_EQUAL_B,
-
-        /// <summary>
-        /// A = B
-        /// </summary>
-        A_EQUAL_B,
-
     }
 
     /// <summary>

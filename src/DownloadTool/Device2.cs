@@ -944,6 +944,11 @@ namespace DownloadTool
             if (_screens.Contains(screen))
                 if (_screens.Remove(screen))
                 {
+                    for (int i = 1; i < _screens.Count; i++)
+                    {
+                        _screens[i].DisplayPanel.Name = Properties.Resources.lAuxScreen + i.ToString();
+                        _screens[i].DisplayPanel.ScreenNumber = (ushort)i;
+                    }
                 }
         }
 
@@ -1077,7 +1082,9 @@ namespace DownloadTool
                             {
                                 try
                                 {
-                                    if (pi.PropertyType.IsEnum)
+                                    if (pi.PropertyType == typeof(eUserVarId) && propVal == unchecked((UInt16)eUserVarId.User_Var_Not_Used).ToString())
+                                        pi.SetValue(lastBlock, eUserVarId.User_Var_Not_Used, null);
+                                    else if (pi.PropertyType.IsEnum)
                                     {
                                 if (propName.Equals("FontSize"))
                                 {
@@ -1856,7 +1863,7 @@ namespace DownloadTool
 
         public void EmulateStop()
         {
-            emulateMode = true;
+            emulateMode = false;
         }
 
         public void Emulate()

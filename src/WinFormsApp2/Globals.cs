@@ -53,6 +53,7 @@ namespace DownloadTool
     public enum eDevType
     {
         Pelterel = 2161,
+        Leonis = 2621,
     }
 
     public static class Globals
@@ -60,29 +61,6 @@ namespace DownloadTool
        public static string RegistrySubKeyOld = "SOFTWARE\\BuildManagementConfigurator";
        public static string RegistrySubKey = "SOFTWARE\\ValvoNex";
 
-    }
-
-    public struct ButtonSetting
-    {
-        public SaveLoadColors.eButtonsSetting ButtonsColorSetting;
-        public ValvoNex.eColorSelect checkedButtonColor;
-        public ValvoNex.eColorSelect uncheckedButtonColor;
-        
-        public SaveLoadColors.eLedsSetting LedsColorSetting;
-        public ValvoNex.eColorSelect checkedLEDColor;
-        public ValvoNex.eColorSelect uncheckedLEDColor;
-    }
-    
-    public struct LCDSettings
-    {
-        public SaveLoadColors.eIconsSetting IconsColorSetting;
-        public ValvoNex.eColorSelect checkedIconColor;
-        public ValvoNex.eColorSelect uncheckedIconColor;
-
-        public SaveLoadColors.eGraphLCDSetting GraphLCDColorSetting;
-        public ValvoNex.eColorSelect LCDBackGroundColor;
-        public ValvoNex.eColorSelect LCDDotColor;
-        public ValvoNex.eColorSelect LCDSymbolColor;
     }
 
     public enum eDownloadFormat

@@ -7,6 +7,7 @@ using System.Reflection;
 
 namespace DownloadTool
 {
+    [TypeConverter(typeof(PropNameTypeConverter))]
     public class ViewButton : UserControl
     {
         private eButtonType _buttonType = eButtonType.Disabled;

@@ -7,6 +7,7 @@ using System.Drawing.Design;
 using System.Reflection;
 namespace DownloadTool
 {
+    [TypeConverter(typeof(PropNameTypeConverter))]
     public class ViewSlider : UserControl
     {
         public enum eButtonType

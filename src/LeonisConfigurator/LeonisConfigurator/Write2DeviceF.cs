@@ -1548,6 +1548,7 @@ namespace DownloadTool
                     if (i > 0)
                     {
                         Device2 d2 = new Device2();
+                        d2.Init(MainDevice.schemePanel);
                         MainDevice.AddScreen(d2);
                     }
                     Thread.Sleep(1);

@@ -571,6 +571,16 @@ namespace DownloadTool.Properties {
             }
         }
         
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Icon similar to (Icon).
+        /// </summary>
+        internal static System.Drawing.Icon gateway_icon_default_16x16 {
+            get {
+                object obj = ResourceManager.GetObject("gateway_icon_default_16x16", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
         internal static string gbIcons {
             get {
                 return ResourceManager.GetString("gbIcons", resourceCulture);

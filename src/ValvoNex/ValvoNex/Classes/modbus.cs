@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.IO.Ports;
 using Microsoft.VisualBasic.FileIO;
-using ValvoNex.Classes;
 using System.Diagnostics;
 using System.Net.Sockets;
 

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using DownloadTool;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DownloadTool.Tests
+{
+    /// <summary>
+    /// Drives the program as a user does: the main window, its buttons and the dialogs they open
+    /// </summary>
+    public static class Ui
+    {
+        public static readonly string TempDir = Path.Combine(Path.GetTempPath(), "DownloadTool.Tests." + Guid.NewGuid().ToString("N"));
+
+        static Ui()
+        {
+            Directory.CreateDirectory(TempDir);
+            // the settings of the runs under test are kept apart from the user's
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", TempDir);
+        }
+
+        public static MainForm Open()
+        {
+            foreach (Form f in new List<Form>(Application.OpenForms.Cast()))
+                f.Close();
+            MainForm main = new MainForm();
+            main.Show();
+            Application.DoEvents();
+            return main;
+        }
+
+        static IEnumerable<Form> Cast(this FormCollection forms)
+        {
+            foreach (Form f in forms)
+                yield return f;
+        }
+
+        public static T Get<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+        }
+
+        public static object Call(object o, string method, params object[] args)
+        {
+            return o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(o, args);
+        }
+
+        public static void Click(object o, string button)
+        {
+            Get<ToolStripItem>(o, button).PerformClick();
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Answers each dialog or message box that opens while action runs, and returns their texts
+        /// </summary>
+        public static List<string> Answering(Func<Form, DialogResult> answer, Action action)
+        {
+            List<string> seen = new List<string>();
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in new List<Form>(Application.OpenForms.Cast()))
+                {
+                    if (f.Modal && f.Visible && !seen.Contains(f.GetHashCode() + f.Text))
+                    {
+                        seen.Add(f.GetHashCode() + f.Text);
+                        DialogResult r = answer(f);
+                        if (r != DialogResult.None)
+                            f.DialogResult = r;
+                    }
+                }
+            };
+            timer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
+            return seen;
+        }
+    }
+}
