@@ -1138,6 +1138,7 @@ namespace DownloadTool
 
                 using (StreamWriter writer = new StreamWriter(fName, true))
                 {
+                    writer.NewLine = "\r\n";
                     writer.WriteLine("$CRC={0}", cs);
                 }
                 return true;
@@ -1247,6 +1248,7 @@ namespace DownloadTool
             {
                 using (StreamWriter f = new StreamWriter(fName, false))
                 {
+                    f.NewLine = "\r\n";
                     f.WriteLine("*** Leonis Configurator (ver " +
                         System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString(3) + ")");
                     f.WriteLine("*** Date Time :" + DateTime.Now.ToString());

@@ -67,7 +67,7 @@ namespace DownloadTool.Tests
             {
                 foreach (Form f in new List<Form>(Application.OpenForms.Cast()))
                 {
-                    if (f.Modal && f.Visible && !seen.Contains(f.GetHashCode() + f.Text))
+                    if (!(f is MainForm) && f.Visible && !seen.Contains(f.GetHashCode() + f.Text))
                     {
                         seen.Add(f.GetHashCode() + f.Text);
                         DialogResult r = answer(f);
