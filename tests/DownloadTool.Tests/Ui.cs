@@ -57,6 +57,34 @@ namespace DownloadTool.Tests
         }
 
         /// <summary>
+        /// Types a file name into a file dialog and presses its Open/Save button, as a user does
+        /// </summary>
+        public static DialogResult ChooseFile(Form dialog, string path)
+        {
+            foreach (Control c in All(dialog))
+            {
+                if (c is ComboBox && c.Name == "fileNameComboBox" || c is ComboBox && c.Parent == dialog && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
+                    c.Text = path;
+            }
+            foreach (Control c in All(dialog))
+            {
+                if (c is Button && (c.Text.Replace("&", "") == "Open" || c.Text.Replace("&", "") == "Save"))
+                    ((Button)c).PerformClick();
+            }
+            return DialogResult.None;
+        }
+
+        static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control child in All(c))
+                    yield return child;
+            }
+        }
+
+        /// <summary>
         /// Answers each dialog or message box that opens while action runs, and returns their texts
         /// </summary>
         public static List<string> Answering(Func<Form, DialogResult> answer, Action action)
