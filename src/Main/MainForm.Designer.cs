@@ -89,6 +89,7 @@ namespace DownloadTool
             this.lTheme = new System.Windows.Forms.Label();
             this.cbTheme0 = new System.Windows.Forms.RadioButton();
             this.cbTheme1 = new System.Windows.Forms.RadioButton();
+            this.panTheme = new System.Windows.Forms.Panel();
             ((System.ComponentModel.ISupportInitialize)(this.gridUserVars)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.nudSlaveAddr)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.nudIPPort)).BeginInit();
@@ -229,7 +230,7 @@ namespace DownloadTool
             // 
             this.tsSettings.Controls.AddRange(new System.Windows.Forms.Control[] {
             this.rbRTU, this.rbTcp, this.lPort, this.cbPort, this.btComAttributes, this.lSlaveAddr, this.nudSlaveAddr,
-            this.cbBroadcast, this.lIPAddr, this.tbIPAddr, this.lIPPort, this.nudIPPort, this.lTheme, this.cbTheme0, this.cbTheme1});
+            this.cbBroadcast, this.lIPAddr, this.tbIPAddr, this.lIPPort, this.nudIPPort, this.lTheme, this.panTheme});
             this.tsSettings.Name = "tsSettings";
             this.rbRTU.AutoSize = true;
             this.rbRTU.Location = new System.Drawing.Point(12, 12);
@@ -280,14 +281,19 @@ namespace DownloadTool
             this.nudIPPort.Size = new System.Drawing.Size(80, 20);
             this.nudIPPort.Value = new decimal(new int[] { 502, 0, 0, 0 });
             this.nudIPPort.ValueChanged += new System.EventHandler(this.settings_Changed);
+            this.panTheme.Controls.Add(this.cbTheme0);
+            this.panTheme.Controls.Add(this.cbTheme1);
+            this.panTheme.Location = new System.Drawing.Point(160, 180);
+            this.panTheme.Name = "panTheme";
+            this.panTheme.Size = new System.Drawing.Size(200, 50);
             this.lTheme.AutoSize = true;
             this.lTheme.Location = new System.Drawing.Point(12, 184);
             this.lTheme.Name = "lTheme";
             this.cbTheme0.AutoSize = true;
-            this.cbTheme0.Location = new System.Drawing.Point(160, 182);
+            this.cbTheme0.Location = new System.Drawing.Point(0, 2);
             this.cbTheme0.Name = "cbTheme0";
             this.cbTheme1.AutoSize = true;
-            this.cbTheme1.Location = new System.Drawing.Point(160, 206);
+            this.cbTheme1.Location = new System.Drawing.Point(0, 26);
             this.cbTheme1.Name = "cbTheme1";
             this.cbTheme1.CheckedChanged += new System.EventHandler(this.settings_Changed);
             // 
@@ -375,5 +381,6 @@ namespace DownloadTool
         private System.Windows.Forms.Label lTheme;
         private System.Windows.Forms.RadioButton cbTheme0;
         private System.Windows.Forms.RadioButton cbTheme1;
+        private System.Windows.Forms.Panel panTheme;
     }
 }

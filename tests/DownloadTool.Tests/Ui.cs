@@ -17,10 +17,11 @@ namespace DownloadTool.Tests
     {
         public static readonly string TempDir = Path.Combine(Path.GetTempPath(), "DownloadTool.Tests." + Guid.NewGuid().ToString("N"));
 
-        static Ui()
+        /// <summary>Keeps the settings of the runs under test apart from the user's, before any test touches Config</summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Init()
         {
             Directory.CreateDirectory(TempDir);
-            // the settings of the runs under test are kept apart from the user's
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", TempDir);
         }
 
@@ -95,9 +96,11 @@ namespace DownloadTool.Tests
             {
                 foreach (Form f in new List<Form>(Application.OpenForms.Cast()))
                 {
-                    if (!(f is MainForm) && f.Visible && !seen.Contains(f.GetHashCode() + f.Text))
+                    FieldInfo message = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    string text = f.GetHashCode() + " " + (message == null ? "" : message.GetValue(f) + " ") + f.Text;
+                    if (!(f is MainForm) && f.Visible && !seen.Contains(text))
                     {
-                        seen.Add(f.GetHashCode() + f.Text);
+                        seen.Add(text);
                         DialogResult r = answer(f);
                         if (r != DialogResult.None)
                             f.DialogResult = r;
@@ -116,5 +119,13 @@ namespace DownloadTool.Tests
             }
             return seen;
         }
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    sealed class ModuleInitializerAttribute : Attribute
+    {
     }
 }
