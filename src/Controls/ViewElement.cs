@@ -18,7 +18,7 @@ namespace DownloadTool
         public ViewElement()
         {
             Name = "ViewElement";
-            DoubleBuffered = true;
+            Size = new Size(36, 36);
         }
 
         public bool LoadMode { get; set; }

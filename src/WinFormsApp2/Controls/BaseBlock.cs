@@ -19,7 +19,6 @@ namespace DownloadTool
             Size = new Size(120, 50);
             BorderStyle = BorderStyle.FixedSingle;
             RemoteControl = eUserVarId.User_Var_Not_Used;
-            DoubleBuffered = true;
         }
 
         [Category("Element")]
