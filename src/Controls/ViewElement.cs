@@ -8,77 +8,20 @@ using System.Windows.Forms;
 namespace DownloadTool
 {
     // ------------------ Base of the screen elements (icon, text) ------------------
-    [TypeConverter(typeof(PropNameTypeConverter))]
-    public class ViewElement : UserControl
+    public class ViewElement : SelectableControl
     {
-        private bool _selected = false;
-
-        public event EventHandler ElementClicked;
-
         public ViewElement()
         {
             Name = "ViewElement";
             Size = new Size(36, 36);
         }
 
-        public bool LoadMode { get; set; }
-
         public ElemenType Type { get; set; }
-
-        public bool Selected
-        {
-            get { return _selected; }
-            set
-            {
-                _selected = value;
-                if (value && Parent != null)
-                {
-                    foreach (Control c in Parent.Controls)
-                    {
-                        if (c != this && c is ViewElement)
-                            (c as ViewElement).Selected = false;
-                    }
-                }
-                if (value && !MainForm.IsDesignMode)
-                    UpdateReadOnly();
-                Invalidate();
-            }
-        }
-
-        [Category("Element")]
-        [LDisplayName("pPositionX")]
-        [LDescription("pPositionXDescr")]
-        public int PositionX
-        {
-            get { return Location.X; }
-            set { Location = new Point(value, Location.Y); }
-        }
-
-        [Category("Element")]
-        [LDisplayName("pPositionY")]
-        [LDescription("pPositionYDescr")]
-        public int PositionY
-        {
-            get { return Location.Y; }
-            set { Location = new Point(Location.X, value); }
-        }
 
         [Category("Element")]
         [Editor(typeof(UserVarIDEditor), typeof(UITypeEditor))]
         [TypeConverter(typeof(UserVarIDConverter))]
         public virtual eUserVarId UserVariableID { get; set; }
-
-        protected virtual void UpdateReadOnly()
-        {
-        }
-
-        protected override void OnClick(EventArgs e)
-        {
-            Selected = true;
-            base.OnClick(e);
-            if (ElementClicked != null)
-                ElementClicked(this, e);
-        }
 
         protected override void OnPaint(PaintEventArgs e)
         {

@@ -7,13 +7,8 @@ using System.Windows.Forms;
 namespace DownloadTool
 {
     // ------------------ Base of the regulator scheme blocks ------------------
-    [TypeConverter(typeof(PropNameTypeConverter))]
-    public class BaseBlock : UserControl
+    public class BaseBlock : SelectableControl
     {
-        private bool _selected = false;
-
-        public event EventHandler ElementClicked;
-
         public BaseBlock()
         {
             Size = new Size(120, 50);
@@ -31,44 +26,6 @@ namespace DownloadTool
         [Description("Number of UserVarID that switches the block on (not used - always on)")]
         public eUserVarId RemoteControl { get; set; }
 
-        public bool LoadMode { get; set; }
-
-        [Category("Element")]
-        [LDisplayName("pPositionX")]
-        [LDescription("pPositionXDescr")]
-        public int PositionX
-        {
-            get { return Location.X; }
-            set { Location = new Point(value, Location.Y); }
-        }
-
-        [Category("Element")]
-        [LDisplayName("pPositionY")]
-        [LDescription("pPositionYDescr")]
-        public int PositionY
-        {
-            get { return Location.Y; }
-            set { Location = new Point(Location.X, value); }
-        }
-
-        public bool Selected
-        {
-            get { return _selected; }
-            set
-            {
-                _selected = value;
-                if (value && Parent != null)
-                {
-                    foreach (Control c in Parent.Controls)
-                    {
-                        if (c != this && c is BaseBlock)
-                            (c as BaseBlock).Selected = false;
-                    }
-                }
-                Invalidate();
-            }
-        }
-
         public virtual bool WriteToStream(StreamWriter f)
         {
             return false;
@@ -82,14 +39,6 @@ namespace DownloadTool
         public virtual bool LoadFromData(UInt16[] data)
         {
             return false;
-        }
-
-        protected override void OnClick(EventArgs e)
-        {
-            Selected = true;
-            base.OnClick(e);
-            if (ElementClicked != null)
-                ElementClicked(this, e);
         }
 
         protected override void OnPaint(PaintEventArgs e)
