@@ -37,9 +37,12 @@ namespace DownloadTool.Tests
         {
             MainForm main = Design();
             string file = Path.Combine(Ui.TempDir, "design.cfg");
+            NumericUpDown slave = Ui.Get<NumericUpDown>(main, "nudSlaveAddr");
+            slave.Value = 9;
             Assert.True(Device2.Screens[0].WriteToFile(file, Ui.Get<SchemePanel>(main, "schemePanel")));
 
             Ui.Answering(f => DialogResult.OK, () => Ui.Click(main, "btNew"));
+            slave.Value = 3;
             Assert.Single(Device2.Screens);
             Assert.Empty(Device2.Screens[0].CurrentScreen.ListIcon);
             Assert.Equal(0, Device2.Screens[0].UserVar3);
@@ -62,6 +65,8 @@ namespace DownloadTool.Tests
             Assert.Equal("Setpoint", MainVar.GetUserSuffix("UserVar3"));
             Assert.Equal("aux text", Device2.Screens[1].CurrentScreen.Text_1);
             Assert.IsType<Block_InputRegulator>(Assert.Single(Ui.Get<SchemePanel>(main, "schemePanel").ListBlocks));
+            Assert.Equal(9, slave.Value);
+            Assert.Equal(9, Config.Instance.slaveId);
             main.Close();
         }
 

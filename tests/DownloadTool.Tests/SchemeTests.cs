@@ -20,6 +20,10 @@ namespace DownloadTool.Tests
             Assert.True(scheme.ListBlocks[4].Selected);
             Assert.False(scheme.ListBlocks[0].Selected);
             Assert.Same(scheme.ListBlocks[4], Ui.Get<PropertyGrid>(main, "propertyGrid").SelectedObject);
+            Ui.Call(scheme.ListBlocks[1], "OnClick", EventArgs.Empty);
+            Assert.True(scheme.ListBlocks[1].Selected);
+            Assert.False(scheme.ListBlocks[4].Selected);
+            Assert.Same(scheme.ListBlocks[1], Ui.Get<PropertyGrid>(main, "propertyGrid").SelectedObject);
 
             Block_InputRegulator input = (Block_InputRegulator)scheme.ListBlocks[0];
             input.SlaveAddr = 12;
