@@ -41,13 +41,14 @@ namespace DownloadTool.Tests
             Ui.Call(list, "btMoveUpIcon_Click", null, EventArgs.Empty);
             string bfs = Path.Combine(Ui.TempDir, "icons.bfs");
             Config.Instance.FileSystemVers = 7;
-            Assert.True(list.SaveFS(bfs, true));
+            Ui.Answering(f => Ui.ChooseFile(f, bfs), () => Ui.Call(list, "btSaveFS_Click", null, EventArgs.Empty));
+            Assert.True(File.Exists(bfs));
 
             list.Clear();
-            ushort version;
-            Assert.True(list.LoadFS(bfs, out version));
+            Ui.Answering(f => Ui.ChooseFile(f, bfs), () => Ui.Call(list, "btLoadFS_Click", null, EventArgs.Empty));
 
-            Assert.Equal(7, version);
+            Assert.Equal(7, list.Version);
+            Assert.EndsWith(" 7", Ui.Get<ToolStripStatusLabel>(main, "lFSVers").Text);
             Assert.Equal(new[] { "red.png", "blue.png", "green.png" }, list.Items.ConvertAll(i => i.IconFileName));
             Color[] colors = { Color.FromArgb(248, 0, 0), Color.FromArgb(0, 0, 248), Color.FromArgb(0, 252, 0) };
             Size[] sizes = { new Size(10, 20), new Size(5, 7), new Size(32, 16) };
@@ -68,8 +69,6 @@ namespace DownloadTool.Tests
             Assert.Equal(2, icon.Picture_Id_1);
             Assert.Same(list.GetImage(2), MainVar.GetIconImage(icon.Picture_Id_1));
 
-            Logger.SendMessage(MainForm.MainHandle, Logger.WM_CH_VERS, version, 0);
-            Assert.EndsWith(" 7", Ui.Get<ToolStripStatusLabel>(main, "lFSVers").Text);
             main.Close();
         }
 
