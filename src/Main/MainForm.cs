@@ -87,7 +87,6 @@ namespace DownloadTool
             }
             mainDevice.CurrentScreenIdx = 0;
             propertyDev.SelectedObject = mainDevice;
-            propertyGrid.SelectedObject = mainDevice.CurrentScreen;
             FillUserVarGrid();
         }
 
