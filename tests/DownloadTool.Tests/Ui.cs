@@ -86,25 +86,32 @@ namespace DownloadTool.Tests
         }
 
         /// <summary>
-        /// Answers each dialog or message box that opens while action runs, and returns their texts
+        /// Answers each dialog or message box that opens while action runs (from its second sighting on, until it closes),
+        /// and returns what they said
         /// </summary>
         public static List<string> Answering(Func<Form, DialogResult> answer, Action action)
         {
             List<string> seen = new List<string>();
+            List<Form> settled = new List<Form>();
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 foreach (Form f in new List<Form>(Application.OpenForms.Cast()))
                 {
+                    if (f is MainForm || !f.Visible)
+                        continue;
                     FieldInfo message = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     string text = f.GetHashCode() + " " + (message == null ? "" : message.GetValue(f) + " ") + f.Text;
-                    if (!(f is MainForm) && f.Visible && !seen.Contains(text))
-                    {
+                    if (!seen.Contains(text))
                         seen.Add(text);
-                        DialogResult r = answer(f);
-                        if (r != DialogResult.None)
-                            f.DialogResult = r;
+                    if (!settled.Contains(f))
+                    {
+                        settled.Add(f);
+                        continue;
                     }
+                    DialogResult r = answer(f);
+                    if (r != DialogResult.None)
+                        f.DialogResult = r;
                 }
             };
             timer.Start();
