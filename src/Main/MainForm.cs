@@ -63,14 +63,21 @@ namespace DownloadTool
         private void NewConfiguration()
         {
             List<Device2> old = new List<Device2>(Device2.Screens);
-            mainDevice = new Device2();
-            mainDevice.ClearScreens();
-            mainDevice.AddScreen(mainDevice);
-            mainDevice.Init(schemePanel);
+            mainDevice = CreateMainDevice();
             mainDevice.SetTheme(Config.Instance.DeviceTheme);
             ShowScreens();
             foreach (Device2 d in old)
                 d.Dispose();
+        }
+
+        /// <summary>A main device with default properties, alone in Device2.Screens</summary>
+        private Device2 CreateMainDevice()
+        {
+            Device2 d = new Device2();
+            d.ClearScreens();
+            d.AddScreen(d);
+            d.Init(schemePanel);
+            return d;
         }
 
         /// <summary>One tab page for each screen of Device2.Screens</summary>
@@ -285,10 +292,7 @@ namespace DownloadTool
         {
             Device2 oldMain = mainDevice;
             List<Device2> old = new List<Device2>(Device2.Screens);
-            mainDevice = new Device2();
-            mainDevice.ClearScreens();
-            mainDevice.AddScreen(mainDevice);
-            mainDevice.Init(schemePanel);
+            mainDevice = CreateMainDevice();
             tabScreens.TabPages[0].Controls.Add(mainDevice);
             if (mainDevice.LoadFromFile(fName, schemePanel) == null)
             {
