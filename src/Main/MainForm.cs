@@ -64,7 +64,6 @@ namespace DownloadTool
         {
             List<Device2> old = new List<Device2>(Device2.Screens);
             mainDevice = CreateMainDevice();
-            mainDevice.SetTheme(Config.Instance.DeviceTheme);
             ShowScreens();
             foreach (Device2 d in old)
                 d.Dispose();
@@ -77,6 +76,7 @@ namespace DownloadTool
             d.ClearScreens();
             d.AddScreen(d);
             d.Init(schemePanel);
+            d.SetTheme(Config.Instance.DeviceTheme);
             return d;
         }
 
@@ -307,11 +307,8 @@ namespace DownloadTool
             foreach (Device2 d in old)
                 d.Dispose();
             foreach (Device2 d in Device2.Screens)
-            {
-                d.SetTheme(Config.Instance.DeviceTheme);
                 foreach (ViewElement el in d.DisplayPanel.Controls.OfType<ViewElement>())
                     el.LoadMode = false;
-            }
             ShowScreens();
         }
 
@@ -420,7 +417,6 @@ namespace DownloadTool
             cbTheme0.Checked = !cbTheme1.Checked;
             updatingForm = false;
             mainDevice.SetTheme(Config.Instance.DeviceTheme);
-            mainDevice.UpdateAllScreens();
         }
 
         private void settings_Changed(object sender, EventArgs e)
@@ -435,7 +431,6 @@ namespace DownloadTool
             Config.Instance.IpPort = (int)nudIPPort.Value;
             Config.Instance.DeviceTheme = cbTheme1.Checked ? 1 : 0;
             mainDevice.SetTheme(Config.Instance.DeviceTheme);
-            mainDevice.UpdateAllScreens();
         }
 
         private void btComAttributes_Click(object sender, EventArgs e)
