@@ -163,7 +163,8 @@ namespace DownloadTool
             descriptor.Attributes[typeof(ReadOnlyAttribute)];
             if (attrib != null)
             {
-                FieldInfo fld = attrib.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
+                FieldInfo fld = attrib.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                    ?? attrib.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
                 if (fld != null) fld.SetValue(attrib, !Array.Exists<eTextType>(textType, delegate(eTextType x) { return (x == _textType); }));
             }
         }
@@ -175,7 +176,8 @@ namespace DownloadTool
             ReadOnlyAttribute attrib = (ReadOnlyAttribute)descriptor.Attributes[typeof(ReadOnlyAttribute)];
             if (attrib != null)
             {
-                FieldInfo fld = attrib.GetType().GetField("isReadOnly",BindingFlags.NonPublic | BindingFlags.Instance);
+                FieldInfo fld = attrib.GetType().GetField("isReadOnly",BindingFlags.NonPublic | BindingFlags.Instance)
+                    ?? attrib.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
                 if (fld != null) fld.SetValue(attrib, value);
             }
         }
@@ -187,7 +189,8 @@ namespace DownloadTool
             BrowsableAttribute a = (BrowsableAttribute)descriptor.Attributes[typeof(BrowsableAttribute)];
             if (a != null)
             {
-                FieldInfo fld = a.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+                FieldInfo fld = a.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance)
+                    ?? a.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
                 if (fld != null) fld.SetValue(a, !value);
             }
         }
@@ -246,7 +249,8 @@ namespace DownloadTool
                 DescriptionAttribute attrib = (DescriptionAttribute)descriptor.Attributes[typeof(DescriptionAttribute)];
                 if (attrib != null)
                 {
-                    FieldInfo fld = attrib.GetType().GetField("description", BindingFlags.NonPublic | BindingFlags.Instance);
+                    FieldInfo fld = attrib.GetType().GetField("description", BindingFlags.NonPublic | BindingFlags.Instance)
+                        ?? attrib.GetType().GetField("<DescriptionValue>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
                     if (fld != null)
                     {
                         string s = MainVar.GetEnumDescription(_textType);
@@ -355,7 +359,7 @@ namespace DownloadTool
             }
         }
 
-        [Category("Element")]
+        [Category("Element"), ReadOnly(false)]
         [LDescription("pDescrActive")]
         [LDisplayName("pActive")]
         public ushort Active
@@ -1032,7 +1036,7 @@ namespace DownloadTool
             LoadMode = false;
         }
 
-        [Category("Element")]
+        [Category("Element"), ReadOnly(false)]
         [Browsable(true)]
         [LDisplayName("pUserVarID")]
         [LDescription("pUserVarID2")]

@@ -304,7 +304,8 @@ namespace DownloadTool
             ReadOnlyAttribute attrib = propDescr.Attributes[typeof(ReadOnlyAttribute)] as ReadOnlyAttribute;
             if (attrib != null)
             {
-                FieldInfo isReadOnly = attrib.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
+                FieldInfo isReadOnly = attrib.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                    ?? attrib.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
                 if (isReadOnly != null)
                     isReadOnly.SetValue(attrib, ro);
             }

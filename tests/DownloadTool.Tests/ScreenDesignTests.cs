@@ -40,11 +40,40 @@ namespace DownloadTool.Tests
         {
             MainForm main = Ui.Open();
             Ui.Call(Device2.Screens[0], "mnAddText_Click", null, EventArgs.Empty);
+            Device2.Screens[0].CurrentScreen.ListText[0].TextType = eTextType.Number;
             PropertyDescriptorCollection props = TypeDescriptor.GetConverter(Device2.Screens[0].CurrentScreen.ListText[0]).GetProperties(Device2.Screens[0].CurrentScreen.ListText[0]);
             Assert.NotNull(props["PositionX"]);
             Assert.NotNull(props["TextType"]);
             Assert.Null(props["BackColor"]);
             Assert.IsType<UserVarIDConverter>(props["UserVariableID"].Converter);
+            main.Close();
+        }
+
+        [Fact]
+        public void TypesUnlockTheirRowsAndAPermanentUserVariableIsReadOnly()
+        {
+            MainForm main = Ui.Open();
+            Device2 dev = Device2.Screens[0];
+            Ui.Call(dev, "mnAddText_Click", null, EventArgs.Empty);
+            ViewText text = dev.CurrentScreen.ListText[0];
+            PropertyDescriptorCollection props = TypeDescriptor.GetConverter(text).GetProperties(text);
+            Assert.True(props["Active"].IsReadOnly);
+            Assert.False(props["PositionX"].IsReadOnly);
+            text.TextType = eTextType.HR_Text;
+            Assert.False(props["Text"].IsReadOnly);
+            Assert.True(props["Predefined_1"].IsReadOnly);
+            text.TextType = eTextType.Indexed_Text;
+            Assert.False(props["Predefined_1"].IsReadOnly);
+            Assert.True(props["Text"].IsReadOnly);
+            text.TextType = eTextType.Number;
+            Assert.True(props["Text"].IsReadOnly);
+            Assert.True(props["Predefined_1"].IsReadOnly);
+
+            DataGridView grid = Ui.Get<DataGridView>(main, "gridUserVars");
+            grid.Rows[2].Cells[2].Value = MainVar.cVolatile;
+            Assert.False(TypeDescriptor.GetProperties(dev)["UserVar3"].IsReadOnly);
+            grid.Rows[2].Cells[2].Value = MainVar.cPermanent;
+            Assert.True(TypeDescriptor.GetProperties(dev)["UserVar3"].IsReadOnly);
             main.Close();
         }
 

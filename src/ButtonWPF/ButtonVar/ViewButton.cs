@@ -74,12 +74,13 @@ namespace DownloadTool
             PropertyDescriptor prop = TypeDescriptor.GetProperties(this.GetType())[propName];
             if (prop.Attributes[typeof(ReadOnlyAttribute)] is ReadOnlyAttribute attr)
             {
-            System.Reflection.FieldInfo isReadOnly = attr.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
+            System.Reflection.FieldInfo isReadOnly = attr.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                ?? attr.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
                 if (isReadOnly != null)
                     isReadOnly.SetValue(attr, !Array.Exists(btnTypes, x => x == _buttonType));
             }
         }
-        [Category("Element")]
+        [Category("Element"), ReadOnly(false)]
         [LDisplayName("pMinValue"), LDescription("pMinValueDescr")]
         public short MinValue
         {
@@ -92,7 +93,7 @@ namespace DownloadTool
             }
         }
 
-        [Category("Element")]
+        [Category("Element"), ReadOnly(false)]
         [LDisplayName("pMaxValue"), LDescription("pMaxValueDescr")]
         public short MaxValue
         {
@@ -105,7 +106,7 @@ namespace DownloadTool
             }
         }
 
-        [Category("Element")]
+        [Category("Element"), ReadOnly(false)]
         [LDisplayName("pStepSize"), LDescription("pStepSizeDescr")]
         public ushort StepSize
         {
@@ -113,7 +114,7 @@ namespace DownloadTool
             set { _step = value; }
         }
 
-        [Category("Element")]
+        [Category("Element"), ReadOnly(false)]
         [LDisplayName("pUserVarID"), LDescription("pUserVarIDDescr")]
         [Editor(typeof(UserVarIDEditor), typeof(UITypeEditor))]
         [TypeConverter(typeof(UserVarIDConverter))]

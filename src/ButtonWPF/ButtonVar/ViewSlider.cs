@@ -44,7 +44,8 @@ namespace DownloadTool
             PropertyDescriptor prop = TypeDescriptor.GetProperties(this.GetType())[propName];
             if (prop.Attributes[typeof(ReadOnlyAttribute)] is ReadOnlyAttribute attr)
             {
-            System.Reflection.FieldInfo isReadOnly = attr.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
+            System.Reflection.FieldInfo isReadOnly = attr.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                ?? attr.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
                 if (isReadOnly != null)
                     isReadOnly.SetValue(attr, !Array.Exists(btnTypes, x => x == _buttonType));
             }
@@ -71,7 +72,7 @@ namespace DownloadTool
             }
         }
 
-        [Category("Element")]
+        [Category("Element"), ReadOnly(false)]
         [LDisplayName("pMinValue2"), LDescription("pMinValueDescr2")]
         public short MinValue
         {
@@ -84,7 +85,7 @@ namespace DownloadTool
             }
         }
 
-        [Category("Element")]
+        [Category("Element"), ReadOnly(false)]
         [LDisplayName("pMaxValue2"), LDescription("pMaxValueDescr2")]
         public short MaxValue
         {
@@ -97,14 +98,14 @@ namespace DownloadTool
             }
         }
 
-        [Category("Element")]
+        [Category("Element"), ReadOnly(false)]
         [LDisplayName("pStepSize2"), LDescription("pStepSizeDescr2")]
         public ushort StepSize
         {
             get { return _stepSize; }
             set { _stepSize = value; }
         }
-        [Category("Element")]
+        [Category("Element"), ReadOnly(false)]
         [LDisplayName("pUserVarID"), LDescription("pUserVarIDDescr3")]
         [Editor(typeof(UserVarIDEditor), typeof(UITypeEditor))]
         [TypeConverter(typeof(UserVarIDConverter))]

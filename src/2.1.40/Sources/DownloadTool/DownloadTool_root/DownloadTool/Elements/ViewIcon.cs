@@ -90,7 +90,8 @@ namespace DownloadTool
             var ro = pdIconType.Attributes[typeof(ReadOnlyAttribute)] as ReadOnlyAttribute;
             if (ro != null)
             {
-                var isReadOnly = ro.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
+                var isReadOnly = ro.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                    ?? ro.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
                 if (isReadOnly != null)
                     isReadOnly.SetValue(ro, !Array.Exists(iconType, x => x == _iconType));
             }
@@ -104,7 +105,8 @@ namespace DownloadTool
             var ro = pdIconType.Attributes[typeof(ReadOnlyAttribute)] as ReadOnlyAttribute;
             if (ro != null)
             {
-                var isReadOnly = ro.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
+                var isReadOnly = ro.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                    ?? ro.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
                 if (isReadOnly != null)
                     isReadOnly.SetValue(ro, value);
             }
@@ -303,7 +305,7 @@ namespace DownloadTool
             }
         }
 
-        [Category("Element")]
+        [Category("Element"), ReadOnly(false)]
         [LDisplayName("pUserVarID")]
         [LDescription("pUserVarID2")]
         public override eUserVarId UserVariableID
