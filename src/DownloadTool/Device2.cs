@@ -1974,6 +1974,7 @@ namespace DownloadTool
         private void mnPasteScreen_Click(object sender, EventArgs e)
         {
             CopyFrom(MainVar.CopyDevice);
+            propertyGrid.Refresh();
         }
 
         private void contextDevMenu_Opening(object sender, CancelEventArgs e)

@@ -80,21 +80,36 @@ namespace DownloadTool
             return d;
         }
 
-        /// <summary>One tab page for each screen of Device2.Screens</summary>
+        /// <summary>One tab page for each screen of Device2.Screens; a screen stays on its page (under Mono a screen moved to a new page and hidden draws no more)</summary>
         private void ShowScreens()
         {
-            tabScreens.TabPages.Clear();
-            foreach (Device2 d in Device2.Screens)
+            for (int i = 0; i < Device2.Screens.Count; i++)
             {
+                Device2 d = Device2.Screens[i];
                 d.propertyDev = propertyDev;
                 d.propertyGrid = propertyGrid;
-                TabPage page = new TabPage(d.DisplayPanel.Name);
-                page.Controls.Add(d);
-                tabScreens.TabPages.Add(page);
+                if (i == tabScreens.TabPages.Count)
+                    tabScreens.TabPages.Add(new TabPage());
+                tabScreens.TabPages[i].Text = d.DisplayPanel.Name;
+                if (d.Parent != tabScreens.TabPages[i])
+                {
+                    tabScreens.TabPages[i].Controls.Clear();
+                    tabScreens.TabPages[i].Controls.Add(d);
+                    d.Load += screen_Load;
+                }
             }
+            while (tabScreens.TabPages.Count > Device2.Screens.Count)
+                tabScreens.TabPages[tabScreens.TabPages.Count - 1].Dispose();
             mainDevice.CurrentScreenIdx = 0;
             propertyDev.SelectedObject = mainDevice;
+            propertyGrid.SelectedObject = null;
             FillUserVarGrid();
+        }
+
+        /// <summary>A screen's first show sets its own default colours (Device2_Load): every display gets the main device's again</summary>
+        private void screen_Load(object sender, EventArgs e)
+        {
+            mainDevice.UpdateAllScreens();
         }
 
         private void tabScreens_SelectedIndexChanged(object sender, EventArgs e)
@@ -163,7 +178,7 @@ namespace DownloadTool
 
         private void propertyGrid_SelectedObjectsChanged(object sender, EventArgs e)
         {
-            tabProps.SelectedTab = propertyGrid.SelectedObject is Device2 ? tsDevice : tsElement;
+            tabProps.SelectedTab = propertyGrid.SelectedObject == null || propertyGrid.SelectedObject is Device2 ? tsDevice : tsElement;
         }
 
         private void propertyDev_PropertyValueChanged(object s, PropertyValueChangedEventArgs e)
@@ -363,6 +378,7 @@ namespace DownloadTool
             {
                 d.EmulateStart();
                 d.EmulateMode = true;
+                d.CurrentScreen.Refresh();
             }
             btEmulate.Enabled = false;
             btEmulateStop.Enabled = true;

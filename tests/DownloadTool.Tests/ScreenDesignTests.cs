@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.Windows.Forms;
 using DownloadTool;
 using Xunit;
@@ -116,6 +117,40 @@ namespace DownloadTool.Tests
                 Assert.Equal(Device2.Screens[i].CurrentScreen.Name, tabs.TabPages[i].Text);
             }
             Assert.Equal(3, Device2.Screens[0].AuxScreenCount);
+            main.Close();
+        }
+
+        [Fact]
+        public void EveryScreenShowsTheMainBackgroundColourAfterAddAndLoad()
+        {
+            MainForm main = Ui.Open();
+            TabControl tabs = Ui.Get<TabControl>(main, "tabScreens");
+            Color blue = Color.FromArgb(0, 0, 248);
+            Device2.Screens[0].DayBackColor = blue;
+            Action showEachScreen = () =>
+            {
+                Assert.Equal(Device2.Screens.Count, tabs.TabCount);
+                for (int i = tabs.TabCount - 1; i >= 0; i--)
+                {
+                    tabs.SelectedIndex = i;
+                    Application.DoEvents();
+                    Assert.Same(Device2.Screens[i], Assert.Single(tabs.TabPages[i].Controls));
+                    Assert.True(Device2.Screens[i].Visible);
+                    foreach (Device2 d in Device2.Screens)
+                        Assert.Equal(blue.ToArgb(), d.CurrentScreen.BackColor.ToArgb());
+                }
+            };
+            Ui.Click(main, "btAddScreen");
+            Ui.Click(main, "btAddScreen");
+            Ui.Click(main, "btAddScreen");
+            showEachScreen();
+            tabs.SelectedIndex = 2;
+            Ui.Answering(f => DialogResult.Yes, () => Ui.Click(main, "btDelScreen"));
+            string file = System.IO.Path.Combine(Ui.TempDir, "colour.cfg");
+            Assert.True(Device2.Screens[0].WriteToFile(file, Ui.Get<SchemePanel>(main, "schemePanel")));
+            Ui.Answering(f => DialogResult.OK, () => Ui.Click(main, "btNew"));
+            Ui.Call(main, "LoadConfiguration", file);
+            showEachScreen();
             main.Close();
         }
 

@@ -46,7 +46,7 @@ namespace DownloadTool
             base.OnPaint(e);
             e.Graphics.DrawString(Name + "\n" + Type, Font, Brushes.Black, 4, 4);
             if (Selected)
-                e.Graphics.DrawRectangle(Pens.Red, 0, 0, Width - 1, Height - 1);
+                e.Graphics.DrawRectangle(Pens.Red, 0, 0, ClientSize.Width - 1, ClientSize.Height - 1);
         }
     }
 }
