@@ -83,7 +83,7 @@ namespace DownloadTool
             }
         }
 
-        /// <summary>Replaces the icons of iconList by those of the image file (bytes past its total length are ignored)</summary>
+        /// <summary>Replaces the icons of iconList by those of the image file (bytes past its total length are ignored; a total length of 0 is a device without icons)</summary>
         public static bool Bin2IconList(string file, IconList iconList, out string error, out ushort version)
         {
             error = "";
@@ -93,6 +93,11 @@ namespace DownloadTool
                 byte[] data = File.ReadAllBytes(file);
                 int length = BitConverter.ToInt32(data, 0);
                 int count = BitConverter.ToUInt16(data, 4);
+                if (length == 0)
+                {
+                    iconList.Clear();
+                    return true;
+                }
                 if (length < HeaderLen + EntryLen * count || length > data.Length)
                     throw new InvalidDataException(file);
                 bool hasNames = (data[6] & 1) != 0;

@@ -333,6 +333,7 @@ namespace DownloadTool
 
         private void RunWrite2Device(string binFile)
         {
+            TakeTypedNumbers();
             using (Write2DeviceF f = new Write2DeviceF(new modbus(), Config.Instance.slaveId, Config.Instance.broadcast, false, Config.Instance.isTcp, binFile, mainDevice, iconList))
                 f.ShowDialog(this);
         }
@@ -449,6 +450,13 @@ namespace DownloadTool
             mainDevice.SetTheme(Config.Instance.DeviceTheme);
         }
 
+        /// <summary>The numbers typed in the settings tab reach Config, Enter or not (Mono keeps the old value after an edit that follows Enter)</summary>
+        private void TakeTypedNumbers()
+        {
+            foreach (NumericUpDown n in new[] { nudSlaveAddr, nudIPPort })
+                typeof(UpDownBase).GetMethod("ValidateEditText", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(n, null);
+        }
+
         private void btComAttributes_Click(object sender, EventArgs e)
         {
             using (SetupComForm f = new SetupComForm())
@@ -464,6 +472,7 @@ namespace DownloadTool
 
         private void MainForm_FormClosed(object sender, FormClosedEventArgs e)
         {
+            TakeTypedNumbers();
             Config.Instance.Save();
         }
 

@@ -201,7 +201,6 @@ namespace DeviceStandIn
                     return offset <= Image.Length && cmd[6] == Crc16(Image, offset);
                 case 3:
                     Array.Clear(Holding, 300, 4480 - 300 + 1);
-                    Image = new byte[0];
                     return true;
                 case 4:
                     for (int i = 6; i < cmd.Length - 1; i++, offset += 2)

@@ -85,10 +85,33 @@ namespace DownloadTool.Tests
             Assert.Equal("aux text", Device2.Screens[1].CurrentScreen.Text_1);
             Assert.Equal(new[] { 4, 5, 6 }, MainForm.IList.Items.ConvertAll(i => i.IconWidth).ToArray());
 
+            byte[] image = device.Image;
             Assert.Contains(Properties.Resources.logEraseOk, string.Join("|", Run(main, "btEEPROMErase")));
             Assert.Equal(0, device.Holding[300]);
             Assert.Equal(0, device.Holding[4434 + 2]);
-            Assert.Empty(device.Image);
+            Assert.Equal(image, device.Image);
+            ReadsAnEmptyConfiguration(main, 3);
+            main.Close();
+        }
+
+        static void ReadsAnEmptyConfiguration(MainForm main, int icons)
+        {
+            string read = string.Join("|", Run(main, "btReadDevConf"));
+            Assert.DoesNotContain(Properties.Resources.msgFSLoadErr.Split('{')[0], read);
+            Assert.DoesNotContain(Properties.Resources.logReadDevEx.Split('{')[0], read);
+            Assert.Single(Device2.Screens);
+            Assert.Empty(Device2.Screens[0].CurrentScreen.ListIcon);
+            Assert.Equal(eButtonType.Disabled, Ui.Get<ViewButton>(Device2.Screens[0], "UserKey1L").ButtonType);
+            Assert.Equal(icons, MainForm.IList.Items.Count);
+        }
+
+        [Fact]
+        public void DeviceWithoutAnIconSetReadsBackEmpty()
+        {
+            MainForm main = Ui.Open();
+            MainForm.IList.AddItem(new Bitmap(4, 3, System.Drawing.Imaging.PixelFormat.Format24bppRgb), "icon");
+            Connect(main, device.Port, 5);
+            ReadsAnEmptyConfiguration(main, 0);
             main.Close();
         }
 

@@ -157,7 +157,10 @@ namespace DownloadTool {
             if (Config.Instance.wSizeSF.Height > 50 && Config.Instance.wSizeSF.Width > 50)
                 Size = Config.Instance.wSizeSF;
             if (Config.Instance.wPointSF.X >= 0 && Config.Instance.wPointSF.Y >= 0 && Config.Instance.wPointSF.X < 2000 && Config.Instance.wPointSF.Y < 2000)
+            {
+                StartPosition = FormStartPosition.Manual;
                 Location = Config.Instance.wPointSF;
+            }
         }
 
         private void SpecSymbolsF_FormClosed(object sender, FormClosedEventArgs e) {
