@@ -159,27 +159,14 @@ namespace DownloadTool
             if (MainForm.IsDesignMode) return;
             PropertyDescriptor descriptor =
             TypeDescriptor.GetProperties(GetType())[propName];
-            ReadOnlyAttribute attrib = (ReadOnlyAttribute)
-            descriptor.Attributes[typeof(ReadOnlyAttribute)];
-            if (attrib != null)
-            {
-                FieldInfo fld = attrib.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
-                    ?? attrib.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                if (fld != null) fld.SetValue(attrib, !Array.Exists<eTextType>(textType, delegate(eTextType x) { return (x == _textType); }));
-            }
+            MainVar.SetReadOnly(descriptor, !Array.Exists<eTextType>(textType, delegate(eTextType x) { return (x == _textType); }));
         }
 
         void SetReadOnly(string propName, bool value)
         {
             if (MainForm.IsDesignMode) return;
             PropertyDescriptor descriptor = TypeDescriptor.GetProperties(GetType())[propName];
-            ReadOnlyAttribute attrib = (ReadOnlyAttribute)descriptor.Attributes[typeof(ReadOnlyAttribute)];
-            if (attrib != null)
-            {
-                FieldInfo fld = attrib.GetType().GetField("isReadOnly",BindingFlags.NonPublic | BindingFlags.Instance)
-                    ?? attrib.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                if (fld != null) fld.SetValue(attrib, value);
-            }
+            MainVar.SetReadOnly(descriptor, value);
         }
 
         void SetBrowsable(string propName, bool value)

@@ -1477,14 +1477,7 @@ namespace DownloadTool
                                                 int ind = Int32.Parse(propName.Substring("UserVar".Length));
                                                 (currentObject as Device2).UVReadOnly[ind - 1] = bool.Parse(propVal);
                                                 PropertyDescriptor descriptor = TypeDescriptor.GetProperties(currentObject.GetType())[propName];
-                                                ReadOnlyAttribute attrib = descriptor.Attributes[typeof(ReadOnlyAttribute)] as ReadOnlyAttribute;
-                                                if (attrib != null)
-                                                {
-                                                    FieldInfo isReadOnly = attrib.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
-                                                        ?? attrib.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                                                    if (isReadOnly != null)
-                                                        isReadOnly.SetValue(attrib, bool.Parse(propVal));
-                                                }
+                                                MainVar.SetReadOnly(descriptor, bool.Parse(propVal));
                                             }
                                             else
                                                 if (passProt)

@@ -299,6 +299,7 @@ namespace DownloadTool
         }
         #endregion
 
+        /// <summary>Makes a grid row read-only or editable; the attribute field has another name under Mono</summary>
         public static void SetReadOnly(PropertyDescriptor propDescr, bool ro)
         {
             ReadOnlyAttribute attrib = propDescr.Attributes[typeof(ReadOnlyAttribute)] as ReadOnlyAttribute;

@@ -72,13 +72,7 @@ namespace DownloadTool
                 return;
 
             PropertyDescriptor prop = TypeDescriptor.GetProperties(this.GetType())[propName];
-            if (prop.Attributes[typeof(ReadOnlyAttribute)] is ReadOnlyAttribute attr)
-            {
-            System.Reflection.FieldInfo isReadOnly = attr.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
-                ?? attr.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                if (isReadOnly != null)
-                    isReadOnly.SetValue(attr, !Array.Exists(btnTypes, x => x == _buttonType));
-            }
+            MainVar.SetReadOnly(prop, !Array.Exists(btnTypes, x => x == _buttonType));
         }
         [Category("Element"), ReadOnly(false)]
         [LDisplayName("pMinValue"), LDescription("pMinValueDescr")]

@@ -87,14 +87,7 @@ namespace DownloadTool
 
             var tpList = TypeDescriptor.GetProperties(GetType());
             var pdIconType = tpList[propName];
-            var ro = pdIconType.Attributes[typeof(ReadOnlyAttribute)] as ReadOnlyAttribute;
-            if (ro != null)
-            {
-                var isReadOnly = ro.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
-                    ?? ro.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                if (isReadOnly != null)
-                    isReadOnly.SetValue(ro, !Array.Exists(iconType, x => x == _iconType));
-            }
+            MainVar.SetReadOnly(pdIconType, !Array.Exists(iconType, x => x == _iconType));
         }
         private void SetReadOnly(string propName, bool value)
         {
@@ -102,14 +95,7 @@ namespace DownloadTool
 
             var tpList = TypeDescriptor.GetProperties(GetType());
             var pdIconType = tpList[propName];
-            var ro = pdIconType.Attributes[typeof(ReadOnlyAttribute)] as ReadOnlyAttribute;
-            if (ro != null)
-            {
-                var isReadOnly = ro.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance)
-                    ?? ro.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
-                if (isReadOnly != null)
-                    isReadOnly.SetValue(ro, value);
-            }
+            MainVar.SetReadOnly(pdIconType, value);
         }
 
         [Category("Element")]
