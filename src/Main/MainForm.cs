@@ -100,7 +100,7 @@ namespace DownloadTool
             }
             while (tabScreens.TabPages.Count > Device2.Screens.Count)
                 tabScreens.TabPages[tabScreens.TabPages.Count - 1].Dispose();
-            mainDevice.CurrentScreenIdx = 0;
+            mainDevice.CurrentScreenIdx = Math.Max(tabScreens.SelectedIndex, 0);
             propertyDev.SelectedObject = mainDevice;
             propertyGrid.SelectedObject = null;
             FillUserVarGrid();
@@ -216,8 +216,10 @@ namespace DownloadTool
                 gridUserVars.Rows.Add(MainVar.GetUserSuffix(MainVar.cUserVar + (i + 1)), UserVar(i),
                     mainDevice.UVReadOnly[i] ? MainVar.cPermanent : MainVar.cVolatile, mainDevice.UVPasswordProtection[i], mainDevice.UVNotes[i]);
                 gridUserVars.Rows[i].HeaderCell.Value = (i + 1) + " (HR" + (i + 4) + ")";
+                MainVar.SetReadOnly(TypeDescriptor.GetProperties(typeof(Device2))[MainVar.cUserVar + (i + 1)], mainDevice.UVReadOnly[i]);
             }
             updatingForm = false;
+            propertyDev.Refresh();
         }
 
         private short UserVar(int idx)

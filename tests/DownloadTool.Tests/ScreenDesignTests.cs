@@ -75,6 +75,9 @@ namespace DownloadTool.Tests
             Assert.False(TypeDescriptor.GetProperties(dev)["UserVar3"].IsReadOnly);
             grid.Rows[2].Cells[2].Value = MainVar.cPermanent;
             Assert.True(TypeDescriptor.GetProperties(dev)["UserVar3"].IsReadOnly);
+            grid.Rows[2].Cells[2].Value = MainVar.cVolatile;
+            Ui.Answering(f => DialogResult.OK, () => Ui.Click(main, "btNew"));
+            Assert.True(TypeDescriptor.GetProperties(Device2.Screens[0])["UserVar3"].IsReadOnly);
             main.Close();
         }
 
@@ -117,6 +120,9 @@ namespace DownloadTool.Tests
                 Assert.Equal(Device2.Screens[i].CurrentScreen.Name, tabs.TabPages[i].Text);
             }
             Assert.Equal(3, Device2.Screens[0].AuxScreenCount);
+            tabs.SelectedIndex = 3;
+            Ui.Answering(f => DialogResult.Yes, () => Ui.Click(main, "btDelScreen"));
+            Assert.True(Device2.Screens[2].Visible);
             main.Close();
         }
 
