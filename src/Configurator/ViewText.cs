@@ -397,8 +397,10 @@ namespace DownloadTool
                 _fontSize = value;
                 if (!LoadMode) newSize = (_fontSize != oldFontSize);
                 Graphics gr = this.CreateGraphics();
+                if (_font != null) _font.Dispose();
                 if (MainVar.txtFontFamily != null) _font = new Font(MainVar.txtFontFamily, FontSize2Pxl(_fontSize)); else _font = new Font("Arial", FontSize2Pxl(_fontSize));
                 SizeF s = gr.MeasureString("1", _font);
+                gr.Dispose();
 
                 this.Height = (int)(ushort)(Math.Round((double)(s.Height), 0) + 1);
                 if (!MainForm.IsDesignMode) Refresh();
@@ -827,8 +829,10 @@ namespace DownloadTool
         {
             if (!LoadMode) newSize = true;
             Graphics gr = this.CreateGraphics();
+            if (_font != null) _font.Dispose();
             if (MainVar.txtFontFamily != null) _font = new Font(MainVar.txtFontFamily, FontSize2Pxl(_fontSize)); else _font = new Font("Arial", FontSize2Pxl(_fontSize));
             SizeF s = gr.MeasureString("1", _font);
+            gr.Dispose();
 
             this.Height = (int)(ushort)(Math.Round((double)(s.Height), 0) + 1);
             if (!MainForm.IsDesignMode) Refresh();
@@ -945,10 +949,13 @@ namespace DownloadTool
             sf.LineAlignment = StringAlignment.Center;
             if (_textType.ToString().ToLower().Contains("color"))
             {
-                g.FillRectangle(new SolidBrush(this.BackTextColor), 1, 1, r.Width - 2, r.Height - 2);
+                using (SolidBrush backBrush = new SolidBrush(this.BackTextColor))
+                    g.FillRectangle(backBrush, 1, 1, r.Width - 2, r.Height - 2);
             }
 
-            g.DrawString(this.Text, _font, new SolidBrush(this.TextColor), r, sf);
+            using (SolidBrush textBrush = new SolidBrush(this.TextColor))
+                g.DrawString(this.Text, _font, textBrush, r, sf);
+            sf.Dispose();
         }
 
         public bool WriteToStream(StreamWriter f)

@@ -17,6 +17,8 @@ namespace DownloadTool
             {
                 components.Dispose();
             }
+            if (MainVar.CopyDevice == this)
+                MainVar.CopyDevice = null;
             base.Dispose(disposing);
         }
 

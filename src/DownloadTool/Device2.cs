@@ -1005,7 +1005,7 @@ namespace DownloadTool
                     cmd = f.ReadLine();
                     if (cmd == "***" || cmd == null)
                         return true;
-                    string[] ps = cmd.Split(new char[] { '=' });
+                    string[] ps = cmd.Split(new char[] { '=' }, 2);
                     if (ps.Length == 2)
                     {
                         MainVar.SetUserSuffix(ps[0], ps[1]);
@@ -1072,7 +1072,7 @@ namespace DownloadTool
                     else
                     {
                         string[] ps = cmd.Split(new char[] { '=' });
-                        if (ps.Length == 2)
+                        if (ps.Length == 2 && lastBlock != null)
                         {
                             string propName = ps[0].Trim();
                             string propVal = ps[1].Trim();
@@ -1423,7 +1423,7 @@ namespace DownloadTool
                         }
                         else if (currentObject != null)
                         {
-                            string[] ps = cmd.Split(new char[] { '=' });
+                            string[] ps = cmd.Split(new char[] { '=' }, 2);
                             if (ps.Length != 2)
                                 continue;
                             string propName = ps[0].Trim();

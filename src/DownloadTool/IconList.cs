@@ -116,8 +116,10 @@ namespace DownloadTool
 					{
 						try
 						{
-							Bitmap bm = new Bitmap(filename);
-							if ((bm.Width > 240) || (bm.Height > 320))
+							bool tooBig;
+							using (Bitmap bm = new Bitmap(filename))
+								tooBig = (bm.Width > 240) || (bm.Height > 320);
+							if (tooBig)
 							{
 								MsgBox.Show(this, String.Format(DownloadTool.Properties.Resources.msgErrPictureLoadSize, filename), DownloadTool.Properties.Resources.msgOpenError, MessageBoxButtons.OK, MessageBoxIcon.Error);
 							}
@@ -135,8 +137,9 @@ namespace DownloadTool
 								}
 							}
 						}
-						catch
+						catch (Exception ex)
 						{
+							MsgBox.Show(this, filename + ": " + ex.Message, DownloadTool.Properties.Resources.msgOpenError, MessageBoxButtons.OK, MessageBoxIcon.Error);
 						}
 					}
 				}
@@ -225,26 +228,28 @@ namespace DownloadTool
 					IconListItem it = Items[i];
 
 					string ftmp = Path.GetTempFileName();
-
-					Bitmap src = new Bitmap(it.Image);
+					fNames.Add(ftmp);
 
 					// fix PixelFormat - ensure that we have .bmp in 24bppRgb format
-					Bitmap newbmp = new Bitmap(src.Width, src.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-					using (Graphics g = Graphics.FromImage(newbmp))
+					using (Bitmap src = new Bitmap(it.Image))
+					using (Bitmap newbmp = new Bitmap(src.Width, src.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
 					{
-						g.DrawImage(src, new Rectangle(0, 0, newbmp.Width, newbmp.Height));
-					}					
+						using (Graphics g = Graphics.FromImage(newbmp))
+						{
+							g.DrawImage(src, new Rectangle(0, 0, newbmp.Width, newbmp.Height));
+						}
 
-					if ((totalsize + src.Height * src.Width * 3) < 2097152)
-					{
-						totalsize += src.Height * src.Width * 3;
-						newbmp.Save(ftmp, System.Drawing.Imaging.ImageFormat.Bmp);
-						fNames.Add(ftmp);
-					}
-					else
-					{
-						MsgBox.Show(this, DownloadTool.Properties.Resources.msgErrLoadConfigPicturesTooBig, DownloadTool.Properties.Resources.msgLoadErr, MessageBoxButtons.OK, MessageBoxIcon.Error);
-						return null;
+						if ((totalsize + src.Height * src.Width * 3) < 2097152)
+						{
+							totalsize += src.Height * src.Width * 3;
+							newbmp.Save(ftmp, System.Drawing.Imaging.ImageFormat.Bmp);
+						}
+						else
+						{
+							MsgBox.Show(this, DownloadTool.Properties.Resources.msgErrLoadConfigPicturesTooBig, DownloadTool.Properties.Resources.msgLoadErr, MessageBoxButtons.OK, MessageBoxIcon.Error);
+							DeleteTmpFiles(fNames);
+							return null;
+						}
 					}
 				}
 				return fNames.ToArray();
@@ -252,8 +257,16 @@ namespace DownloadTool
 			catch (Exception ex)
 			{
 				err = ex.Message;
+				DeleteTmpFiles(fNames);
 				return null;
 			}
+		}
+
+		//---------------------------------------------------------------------
+		private static void DeleteTmpFiles(System.Collections.Generic.IEnumerable<string> fNames)
+		{
+			foreach (string f in fNames)
+				File.Delete(f);
 		}
 
 		//---------------------------------------------------------------------
@@ -269,7 +282,9 @@ namespace DownloadTool
 			}
 			string[] imgNames = CreateImageFileNames(WriteIconsFileNamesToFS);
 			erm = fName;
-			if (!Img2Bin.Img2BinConvert(fNames, imgNames, Config.Instance.FileSystemVers, ref erm))
+			bool converted = Img2Bin.Img2BinConvert(fNames, imgNames, Config.Instance.FileSystemVers, ref erm);
+			DeleteTmpFiles(fNames);
+			if (!converted)
 			{
 				MsgBox.Show(this, string.Format(DownloadTool.Properties.Resources.msgErrConvert, erm), DownloadTool.Properties.Resources.msgConvertErr, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return false;

@@ -26,18 +26,20 @@ namespace DownloadTool
 			InitializeComponent();
 			try
 			{
-				this.Id = id;
 				pic.Load(fName);
-				Bitmap src = new Bitmap(pic.Image);
+				Image loaded = pic.Image;
 				Bitmap newbmp = new Bitmap(pic.Image.Width, pic.Image.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+				using (Bitmap src = new Bitmap(pic.Image))
 				using (Graphics g = Graphics.FromImage(newbmp))
 				{
 					g.DrawImage(src, new Rectangle(0, 0, newbmp.Width, newbmp.Height));
 				}
 				pic.Image = newbmp;
+				loaded.Dispose();
 				IconFileName = Path.GetFileName(fName);
 				IconHeight = pic.Image.Height;
 				IconWidth = pic.Image.Width;
+				this.Id = id;
 			}
 			catch { }
 		}

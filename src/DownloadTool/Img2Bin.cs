@@ -88,6 +88,7 @@ namespace DownloadTool
         {
             error = "";
             version = 0;
+            Bitmap[] images = new Bitmap[0];
             try
             {
                 byte[] data = File.ReadAllBytes(file);
@@ -103,7 +104,7 @@ namespace DownloadTool
                 bool hasNames = (data[6] & 1) != 0;
                 version = BitConverter.ToUInt16(data, 8);
                 int namePos = HeaderLen + EntryLen * count;
-                Bitmap[] images = new Bitmap[count];
+                images = new Bitmap[count];
                 string[] names = new string[count];
                 for (int i = 0; i < count; i++)
                 {
@@ -131,6 +132,9 @@ namespace DownloadTool
             }
             catch (Exception ex)
             {
+                foreach (Bitmap bmp in images)
+                    if (bmp != null)
+                        bmp.Dispose();
                 error = ex.Message;
                 return false;
             }

@@ -71,6 +71,8 @@ namespace DownloadTool
 		//---------------------------------------------------------------------
 		public void Clear()
 		{
+			foreach (BaseBlock block in ListBlocks)
+				block.Dispose();
 			ListBlocks.Clear();
 			Controls.Clear();
 		}

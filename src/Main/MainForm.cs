@@ -136,8 +136,6 @@ namespace DownloadTool
             if (idx < 1 || MsgBox.Show(this, Properties.Resources.qDelAuxScreen, Properties.Resources.wWarning, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                 return;
             Device2 d = Device2.Screens[idx];
-            if (MainVar.CopyDevice == d)
-                MainVar.CopyDevice = null;
             mainDevice.RemoveScreen(d);
             d.Dispose();
             ShowScreens();
@@ -279,7 +277,6 @@ namespace DownloadTool
             }
             MainVar.DevType = eDevType.Leonis;
             MainVar.UserSuffixs.Clear();
-            MainVar.CopyDevice = null;
             schemePanel.Clear();
             NewConfiguration();
         }

@@ -228,7 +228,7 @@ namespace DownloadTool
 
         public static void SetLanguage(string lang)
         {
-            ILanguageTemplate lt = Languages.List.Find(element => element.ISOCode == Config.Instance.ActiveLanguage);
+            ILanguageTemplate lt = Languages.List.Find(element => element.ISOCode == lang);
 
             if (lt == null)
             {

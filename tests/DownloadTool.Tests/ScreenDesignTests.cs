@@ -185,6 +185,14 @@ namespace DownloadTool.Tests
             Assert.Single(aux1.CurrentScreen.ListText);
             Assert.Equal("three", aux1.CurrentScreen.Text_3);
             Assert.Equal(eButtonType.OnOff, Ui.Get<ViewButton>(aux1, "UserKey2R").ButtonType);
+
+            string file = System.IO.Path.Combine(Ui.TempDir, "paste.cfg");
+            Assert.True(main0.WriteToFile(file, Ui.Get<SchemePanel>(main, "schemePanel")));
+            Ui.Call(main, "LoadConfiguration", file);
+            Ui.Click(main, "btAddScreen");
+            Device2 aux3 = Device2.Screens[3];
+            Ui.Call(aux3, "contextMenu_Opening", null, new CancelEventArgs());
+            Assert.False(Ui.Get<ToolStripMenuItem>(aux3, "mnPasteScreen2").Enabled);
             main.Close();
         }
 

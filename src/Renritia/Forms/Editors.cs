@@ -28,15 +28,17 @@ namespace DownloadTool
             edSvc = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
             if (edSvc == null)
                 return value;
-            ListBox lb = new ListBox();
-            lb.Items.AddRange(GetLines(context));
-            lb.Height = lb.ItemHeight * Math.Min(lb.Items.Count, 12) + 4;
-            int v = Convert.ToInt32(value);
-            if (v >= 0 && v < lb.Items.Count)
-                lb.SelectedIndex = v;
-            lb.SelectedIndexChanged += new EventHandler(bx_SelectedIndexChanged);
-            edSvc.DropDownControl(lb);
-            return lb.SelectedIndex < 0 ? value : FromIndex(lb.SelectedIndex);
+            using (ListBox lb = new ListBox())
+            {
+                lb.Items.AddRange(GetLines(context));
+                lb.Height = lb.ItemHeight * Math.Min(lb.Items.Count, 12) + 4;
+                int v = Convert.ToInt32(value);
+                if (v >= 0 && v < lb.Items.Count)
+                    lb.SelectedIndex = v;
+                lb.SelectedIndexChanged += new EventHandler(bx_SelectedIndexChanged);
+                edSvc.DropDownControl(lb);
+                return lb.SelectedIndex < 0 ? value : FromIndex(lb.SelectedIndex);
+            }
         }
 
         private void bx_SelectedIndexChanged(object sender, EventArgs e)

@@ -25,7 +25,7 @@ namespace DownloadTool {
           "170 feminine ordinal ™\r\n" +
           "171 left angle quote, guillemotleft ´\r\n" +
           "172 not sign ¨\r\n" +
-          "173 soft hyphen\r\n" +
+          "173 soft hyphen \r\n" +
           "174 registered trademark Æ\r\n" +
           "175 macron accent Ø\r\n" +
           "176 degree sign °\r\n" +

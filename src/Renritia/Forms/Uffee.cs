@@ -20,20 +20,21 @@ namespace DownloadTool {
             try {
                 edSvc = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
                 if (edSvc != null) {
-                    ListBox lb = new ListBox();
-                    lb.SelectedIndexChanged += new EventHandler(bx_SelectedIndexChanged);
-                    lb.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
-                    lb.DrawItem += new System.Windows.Forms.DrawItemEventHandler(this.ListBox_DrawItem);
-                    lb.ItemHeight = 30;
-                    lb.Height = lb.ItemHeight * 7 + 4;
-                    int v = int.Parse(value.ToString());
-                    foreach (IconListItem itm in MainForm.IList.Items) {
-                        lb.Items.Add(itm);
+                    using (ListBox lb = new ListBox()) {
+                        lb.SelectedIndexChanged += new EventHandler(bx_SelectedIndexChanged);
+                        lb.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
+                        lb.DrawItem += new System.Windows.Forms.DrawItemEventHandler(this.ListBox_DrawItem);
+                        lb.ItemHeight = 30;
+                        lb.Height = lb.ItemHeight * 7 + 4;
+                        int v = int.Parse(value.ToString());
+                        foreach (IconListItem itm in MainForm.IList.Items) {
+                            lb.Items.Add(itm);
+                        }
+                        lb.SelectedIndex = v;
+                        edSvc.DropDownControl(lb);
+                        // return the selected value
+                        return lb.SelectedItem == null ? value : (object)(UInt16)lb.SelectedIndex;
                     }
-                    lb.SelectedIndex = v;
-                    edSvc.DropDownControl(lb);
-                    // return the selected value
-                    return lb.SelectedItem == null ? value : (object)(UInt16)lb.SelectedIndex;
                 }
                 return value;
 
@@ -93,19 +94,20 @@ namespace DownloadTool {
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value) {
             edSvc = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
             if (edSvc != null) {
-                ListBox lb = new ListBox();
-                lb.SelectedIndexChanged += new EventHandler(bx_SelectedIndexChanged);
-                lb.ItemHeight = 14;
-                lb.Height = lb.ItemHeight * 7 + 2;
-                lb.Items.Add("8");
-                lb.Items.Add("10");
-                lb.Items.Add("13");
-                lb.Items.Add("16");
-                lb.Items.Add("20");
-                lb.Items.Add("24");
-                lb.Items.Add("32");
-                edSvc.DropDownControl(lb);
-                return lb.SelectedItem == null ? value : lb.Text;
+                using (ListBox lb = new ListBox()) {
+                    lb.SelectedIndexChanged += new EventHandler(bx_SelectedIndexChanged);
+                    lb.ItemHeight = 14;
+                    lb.Height = lb.ItemHeight * 7 + 2;
+                    lb.Items.Add("8");
+                    lb.Items.Add("10");
+                    lb.Items.Add("13");
+                    lb.Items.Add("16");
+                    lb.Items.Add("20");
+                    lb.Items.Add("24");
+                    lb.Items.Add("32");
+                    edSvc.DropDownControl(lb);
+                    return lb.SelectedItem == null ? value : lb.Text;
+                }
             }
             return value;
         }

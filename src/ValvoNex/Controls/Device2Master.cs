@@ -38,7 +38,7 @@ namespace DownloadTool.Controls
 
         public Device2Master()
         {
-
+            InitializeComponent();
         }
     }
 }

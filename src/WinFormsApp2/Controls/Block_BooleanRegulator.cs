@@ -87,12 +87,12 @@ namespace DownloadTool.Controls
             {
                 LoadMode = true;
                 Type = (eBlockType)data[0];
-                RemoteControl = (eUserVarId)data[1];
-                A_UVID_IN = (eUserVarId)data[2];
-                B_UVID_IN = (eUserVarId)data[3];
+                RemoteControl = (eUserVarId)(short)data[1];
+                A_UVID_IN = (eUserVarId)(short)data[2];
+                B_UVID_IN = (eUserVarId)(short)data[3];
                 B_CONST = data[4];
                 AB_Operation = (eBoolOperationType)data[5];
-                AB_UVID_OUT = (eUserVarId)data[6];
+                AB_UVID_OUT = (eUserVarId)(short)data[6];
 
                 LoadMode = false;
                 return true;

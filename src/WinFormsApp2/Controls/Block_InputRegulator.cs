@@ -108,11 +108,11 @@ namespace DownloadTool.Controls
             {
                 LoadMode = true;
                 Type = (eBlockType)data[0];
-                RemoteControl = (eUserVarId)data[1];
+                RemoteControl = (eUserVarId)(short)data[1];
                 SlaveAddr = (byte)data[2];
                 AccessType = (eAccessMode)data[3];
                 RegisterAddr = data[4];
-                OutID = (eUserVarId)data[5];
+                OutID = (eUserVarId)(short)data[5];
                 InputMask = string.Format("0x{0:X4}", data[6]);
                 LoadMode = false;
                 return true;

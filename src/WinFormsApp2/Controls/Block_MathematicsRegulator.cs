@@ -184,22 +184,22 @@ namespace DownloadTool.Controls
             {
                 LoadMode = true;
                 Type = (eBlockType)data[0];
-                RemoteControl = (eUserVarId)data[1];
-                A_UVID_IN = (eUserVarId)data[2];
+                RemoteControl = (eUserVarId)(short)data[1];
+                A_UVID_IN = (eUserVarId)(short)data[2];
                 A_MUL = data[3];
                 A_DIV = (Int16)data[4];
                 A_BIAS = data[5];
 
-                B_UVID_IN = (eUserVarId)data[6];
+                B_UVID_IN = (eUserVarId)(short)data[6];
                 B_MUL = data[7];
                 B_DIV = (Int16)data[8];
                 B_BIAS = data[9];
 
                 AB_Operation = (eOperationType)data[10];
 
-                AB_UVID_OUT = (eUserVarId)data[11];
+                AB_UVID_OUT = (eUserVarId)(short)data[11];
 
-                D_UVID_IN = (eUserVarId)data[12];
+                D_UVID_IN = (eUserVarId)(short)data[12];
                 D_MUL = (Int16)data[13];
                 D_DIV = (Int16)data[14];
                 D_BIAS = (Int16)data[15];

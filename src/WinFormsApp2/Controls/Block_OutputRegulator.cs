@@ -79,11 +79,11 @@ namespace DownloadTool.Controls
             {
                 LoadMode = true;
                 Type = (eBlockType)data[0];
-                RemoteControl = (eUserVarId)data[1];
+                RemoteControl = (eUserVarId)(short)data[1];
                 SlaveAddr = (byte)data[2];
                 AccessType = (eAccessMode)data[3];
                 RegisterAddr = data[4];
-                InputID = (eUserVarId)data[5];
+                InputID = (eUserVarId)(short)data[5];
                 LoadMode = false;
                 return true;
             }

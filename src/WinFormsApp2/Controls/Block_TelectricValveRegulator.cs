@@ -117,12 +117,12 @@ namespace DownloadTool.Controls
             {
                 LoadMode = true;
                 Type = (eBlockType)data[0];
-                RemoteControl = (eUserVarId)data[1];
-                TempTarget = (eUserVarId)data[2];
-                TempMeasured = (eUserVarId)data[3];
-                TempDeadband = (eUserVarId)data[4];
-                Uoutput = (eUserVarId)data[5];
-                RegulationTimeS_FIX = (eUserVarId)data[6];
+                RemoteControl = (eUserVarId)(short)data[1];
+                TempTarget = (eUserVarId)(short)data[2];
+                TempMeasured = (eUserVarId)(short)data[3];
+                TempDeadband = (eUserVarId)(short)data[4];
+                Uoutput = (eUserVarId)(short)data[5];
+                RegulationTimeS_FIX = (eUserVarId)(short)data[6];
                 Xp_FIX = data[7];
                 Heating_0_FIX = data[8];
                 Heating_100_FIX = data[9];

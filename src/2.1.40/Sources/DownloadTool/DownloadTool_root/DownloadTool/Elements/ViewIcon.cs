@@ -376,32 +376,34 @@ namespace DownloadTool
                 }
                 if (IconType == eIconType.Fixed_With_VBar)
                 {
-                    var blackPen = new Pen(Color.Black, 1);
-                    gr.DrawRectangle(blackPen, 1, 1, _barWith, rect.Height - 2);
+                    using (var blackPen = new Pen(Color.Black, 1))
+                        gr.DrawRectangle(blackPen, 1, 1, _barWith, rect.Height - 2);
 
                     var pbH = (int)(((double)_image.Height / 100) * percent);
-                    gr.FillRectangle(new SolidBrush(Color.Green), 2, _image.Height + 2 - pbH, _barWith - 1, rect.Height - 2);
+                    using (var greenBrush = new SolidBrush(Color.Green))
+                        gr.FillRectangle(greenBrush, 2, _image.Height + 2 - pbH, _barWith - 1, rect.Height - 2);
                 }
                 else if (IconType == eIconType.Fixed_With_HBar)
                 {
-                    var blackPen = new Pen(Color.Black, 1);
-                    gr.DrawRectangle(blackPen, 1, rect.Height - 6, rect.Width - 2, _barWith);
+                    using (var blackPen = new Pen(Color.Black, 1))
+                        gr.DrawRectangle(blackPen, 1, rect.Height - 6, rect.Width - 2, _barWith);
 
                     var pbH = (int)(((double)_image.Width / 100) * percent);
-                    gr.FillRectangle(new SolidBrush(Color.Green), 2, rect.Height - 5, pbH, _barWith - 1);
+                    using (var greenBrush = new SolidBrush(Color.Green))
+                        gr.FillRectangle(greenBrush, 2, rect.Height - 5, pbH, _barWith - 1);
                 }
             }
 
             var r = ClientRectangle;
             if (Selected)
             {
-                var pen = new Pen(Color.Red);
-                gr.DrawRectangle(pen, r.X, r.Y, r.Width - 1, r.Height - 1);
+                using (var pen = new Pen(Color.Red))
+                    gr.DrawRectangle(pen, r.X, r.Y, r.Width - 1, r.Height - 1);
             }
             else
             {
-                var pen = new Pen(Color.Gray) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dash };
-                gr.DrawRectangle(pen, r.X, r.Y, r.Width - 1, r.Height - 1);
+                using (var pen = new Pen(Color.Gray) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dash })
+                    gr.DrawRectangle(pen, r.X, r.Y, r.Width - 1, r.Height - 1);
             }
         }
 
