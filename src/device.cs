@@ -112,6 +112,7 @@ namespace DownloadTool
                 catch (Exception err)
                 {
                     modbusStatus = "Error opening " + Addr + ":" + port + " " + err.Message;
+                    tcp.Close();
                     tcp = null;
                     return false;
                 }
@@ -165,7 +166,7 @@ namespace DownloadTool
                         catch { }
                         tcpConnect = false;
                         tcp = null;
-                        return false;
+                        return true;
                     }
                 }
                 return false;
@@ -375,11 +376,11 @@ namespace DownloadTool
 
                 if (CheckResponse(response, rLen))
                 {
-                    for (int i = 0; i < (rLen - 5) / 2; i++)
+                    for (int i = 0; i < (rLen - 5 - (OverTcp ? 4 : 0)) / 2; i++)
                     {
-                        values[i] = response[2 * i + 3];
+                        values[i] = response[2 * i + dx];
                         values[i] <<= 8;
-                        values[i] += response[2 * i + 4];
+                        values[i] += response[2 * i + dx + 1];
                     }
                     modbusStatus = "Read successful";
                     return true;
@@ -465,6 +466,7 @@ namespace DownloadTool
             catch (Exception ex)
             {
                 modbusStatus = "write error: " + ex.Message;
+                throw;
             }
         }
 
@@ -606,7 +608,7 @@ namespace DownloadTool
                                 }
                                 if (response.Length == 5 && response[1] == ((byte)func | 0x80))
                                 {
-                                    modbusStatus = "Slave device send error " + response[1].ToString("x2");
+                                    modbusStatus = "Slave device send error " + response[2].ToString("x2");
                                     return new byte[] { };
                                 }
                             }
@@ -1066,7 +1068,7 @@ namespace DownloadTool
                     {
                         if (response.Length == 5 && response[1] == (func | 0x80))
                         {
-                            modbusStatus = "Slave device send error " + response[1].ToString("x2");
+                            modbusStatus = "Slave device send error " + response[2].ToString("x2");
                             return new byte[] { };
                         }
                     }
@@ -1107,7 +1109,7 @@ namespace DownloadTool
                     {
                         if (response.Length == 5 && response[1] == 0x86)
                         {
-                            modbusStatus = "Slave device send error " + response[1].ToString("x2");
+                            modbusStatus = "Slave device send error " + response[2].ToString("x2");
                             return new byte[] { };
                         }
                     }

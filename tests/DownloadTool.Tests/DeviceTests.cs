@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 using DeviceStandIn;
 using DownloadTool;
@@ -113,6 +116,34 @@ namespace DownloadTool.Tests
             Connect(main, device.Port, 5);
             ReadsAnEmptyConfiguration(main, 0);
             main.Close();
+        }
+
+        [Fact]
+        public void TcpReadsTakeTheValuesPastTheHeaderAndAFailedSendIsAnError()
+        {
+            device.Holding[300] = 1234;
+            device.Holding[301] = 0xBEEF;
+            modbus mb = new modbus { OverTcp = true };
+            modbus_hw hw = new modbus_hw { OverTcp = true };
+            short[] values = new short[2], hwValues = new short[2];
+            Assert.True(mb.OpenTcp("127.0.0.1", device.Port) && mb.SendFc3(5, 300, 2, ref values));
+            Assert.True(hw.OpenTcp("127.0.0.1", device.Port) && hw.SendFc3(5, 300, 2, ref hwValues));
+            Assert.Equal(new short[] { 1234, unchecked((short)0xBEEF) }, values);
+            Assert.Equal(values, hwValues);
+            mb.Close();
+            hw.Close();
+
+            TcpListener peer = new TcpListener(IPAddress.Loopback, 0);
+            peer.Start();
+            Assert.True(mb.OpenTcp("127.0.0.1", ((IPEndPoint)peer.LocalEndpoint).Port));
+            using (TcpClient reset = peer.AcceptTcpClient())
+                reset.Client.LingerState = new LingerOption(true, 0);
+            peer.Stop();
+            Thread.Sleep(100);
+            byte[] answer = null;
+            Assert.True(mb.WriteMultipleRegisters(5, 300, 1, new ushort[] { 1 }, 8) > Config.Instance.RepeatCntOnError);
+            Assert.True(mb.WriteMultipleRegistersWithAnswer(5, 300, 1, new ushort[] { 1 }, 8, ref answer) > Config.Instance.RepeatCntOnError);
+            mb.Close();
         }
 
         [Fact]

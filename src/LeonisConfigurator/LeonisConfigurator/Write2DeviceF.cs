@@ -965,8 +965,8 @@ namespace DownloadTool
                                 int res = mb.WriteSingleRegister(addr, RegProlongate15, 0);
                                 if (terminate) return false;
                                 enterBootloader = true;
+                                break;
                             }
-                            break;
                         }
                         Logger.toLog(mb.modbusStatus);
                     }

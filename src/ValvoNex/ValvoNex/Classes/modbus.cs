@@ -112,6 +112,7 @@ namespace DownloadTool
                 catch(Exception ex)
                 {
                     modbusStatus = "Error opening " + Addr + ":" + port.ToString() + " " + ex.Message;
+                    tcp.Close();
                     tcp = null;
                     return false;
                 }
@@ -165,7 +166,7 @@ namespace DownloadTool
                     }
                     tcpConnect = false;
                     tcp = null;
-                    return false;
+                    return true;
                 }
             }
 			return false;
@@ -366,11 +367,11 @@ namespace DownloadTool
 
 				if (CheckResponse(Response, tmp_len))
 				{
-					for (int i = 0; i < registers && i < (Response.Length - 5)/2; i++)
+					for (int i = 0; i < registers && i < (Response.Length - dx - 2)/2; i++)
 					{
-						values[i] = Response[2 * i + 3];
+						values[i] = Response[2 * i + dx];
 						values[i] <<= 8; // shift the first byte from the start
-						values[i] += Response[2 * i + 4]; // add the low byte
+						values[i] += Response[2 * i + dx + 1]; // add the low byte
 					}
 					modbusStatus = "Read successful";
 					return true;
@@ -546,6 +547,7 @@ namespace DownloadTool
                 byte[] message = new byte[8 + (this.OverTcp ? 4 : 0)];
 
                 if (count == 0) count = 1;
+                int dataBytes = (func == Registers.ReadCoils || func == Registers.ReadDI) ? (count + 7) / 8 : count * 2;
 
                 BuildMessage(slaveId, (byte)func, register, count, ref message);
 
@@ -556,7 +558,7 @@ namespace DownloadTool
                     Write(message, 0, message.Length);
                     while (true)
                     {
-                        byte[] buf = waitSlaveAnswer(count * 2 + 5);
+                        byte[] buf = waitSlaveAnswer(dataBytes + 5);
                         if (buf != null)
                         {
                             BufToLog(buf, false);
@@ -581,7 +583,7 @@ namespace DownloadTool
                                     }
                                 }
 
-                                int rsz = count * 2 + 5;
+                                int rsz = dataBytes + 5;
                                 while (true)
                                 {
                                     if (buf[0] == slaveId)
@@ -594,7 +596,7 @@ namespace DownloadTool
 
                                         if (b == true)
                                         {
-                                            if (buf[2] == count * 2)
+                                            if (buf[2] == dataBytes)
                                             {
                                                 if (buf.Length > rsz)
                                                 {
@@ -645,7 +647,7 @@ namespace DownloadTool
 
                                 if (buf.Length == 5 && buf[1] == ((byte)func | 0x80))
                                 {
-                                    modbusStatus = "Slave device send error " + buf[1].ToString("x2");
+                                    modbusStatus = "Slave device send error " + buf[2].ToString("x2");
                                     return new byte[0];
                                 }
                             }
@@ -942,7 +944,7 @@ namespace DownloadTool
                         modbusStatus = "";
                         Write(message, 0, message.Length);
 
-                        if (modbusStatus != "") return err;
+                        if (modbusStatus != "") { err++; continue; }
                         if (address > 0)
                         {
                             bool retry = false;
@@ -1144,7 +1146,7 @@ namespace DownloadTool
                         BufToLog(message, true);
                         modbusStatus = "";
                         Write(message, 0, message.Length);
-                        if (modbusStatus != "") return err;
+                        if (modbusStatus != "") { err++; continue; }
                         if (address > 0)
                         {
                             bool retry = false;
@@ -1459,7 +1461,7 @@ namespace DownloadTool
                     {
                         if (buf.Length == 5 && buf[1] == (regType | 0x80))
                         {
-                            modbusStatus = "Slave device send error " + buf[1].ToString("x2");
+                            modbusStatus = "Slave device send error " + buf[2].ToString("x2");
                             return new byte[0];
                         }
                     }
@@ -1500,7 +1502,7 @@ namespace DownloadTool
                     {
                         if (buf.Length == 5 && buf[1] == (0x06 | 0x80))
                         {
-                            modbusStatus = "Slave device send error " + buf[1].ToString("x2");
+                            modbusStatus = "Slave device send error " + buf[2].ToString("x2");
                             return new byte[0];
                         }
                     }
