@@ -22,7 +22,7 @@ namespace DownloadTool {
         public SelWriteDevF() {
             InitializeComponent();
         }
-        private void SelNewConfigF_Load(object sender, EventArgs e) {
+        private void SelWriteDevF_Load(object sender, EventArgs e) {
             Text = Properties.Resources.msgWriteConf;
             lMsg.Text = Properties.Resources.msgWriteQ;
             btOk.Text = Properties.Resources.btOkSpecF;
@@ -131,7 +131,7 @@ namespace DownloadTool {
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "SelWriteDevF";
-            this.Load += new System.EventHandler(this.SelNewConfigF_Load);
+            this.Load += new System.EventHandler(this.SelWriteDevF_Load);
             ((System.ComponentModel.ISupportInitialize)(this.pic)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();

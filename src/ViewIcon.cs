@@ -330,19 +330,19 @@ namespace DownloadTool
                         break;
                     case eIconType.Indexed:
                         var valUserVar1 = MainVar.USER_VAR[(int)UserVariableID];
-                        int indGit;
-                        if (valUserVar1 == 0) indGit = Picture_Id_1;
-                        else if (valUserVar1 == 1) indGit = Picture_Id_2;
-                        else if (valUserVar1 == 2) indGit = Picture_Id_3;
-                        else if (valUserVar1 == 3) indGit = Picture_Id_4;
-                        else if (valUserVar1 == 4) indGit = Picture_Id_5;
-                        else if (valUserVar1 == 5) indGit = Picture_Id_6;
-                        else if (valUserVar1 == 6) indGit = Picture_Id_7;
-                        else if (valUserVar1 == 7) indGit = Picture_Id_8;
-                        else if (valUserVar1 == 8) indGit = Picture_Id_9;
-                        else if (valUserVar1 == 9) indGit = Picture_Id_10;
-                        else indGit = Picture_Id_1;
-                        _image = MainVar.GetIconImage(indGit);
+                        int pictureId;
+                        if (valUserVar1 == 0) pictureId = Picture_Id_1;
+                        else if (valUserVar1 == 1) pictureId = Picture_Id_2;
+                        else if (valUserVar1 == 2) pictureId = Picture_Id_3;
+                        else if (valUserVar1 == 3) pictureId = Picture_Id_4;
+                        else if (valUserVar1 == 4) pictureId = Picture_Id_5;
+                        else if (valUserVar1 == 5) pictureId = Picture_Id_6;
+                        else if (valUserVar1 == 6) pictureId = Picture_Id_7;
+                        else if (valUserVar1 == 7) pictureId = Picture_Id_8;
+                        else if (valUserVar1 == 8) pictureId = Picture_Id_9;
+                        else if (valUserVar1 == 9) pictureId = Picture_Id_10;
+                        else pictureId = Picture_Id_1;
+                        _image = MainVar.GetIconImage(pictureId);
                         break;
                 }
             }

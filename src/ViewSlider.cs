@@ -156,13 +156,13 @@ namespace DownloadTool
         {
             this.SuspendLayout();
             // 
-            // ViewSlider2
+            // ViewSlider
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.Color.Transparent;
             this.ForeColor = System.Drawing.Color.White;
-            this.Name = "ViewSlider2";
+            this.Name = "ViewSlider";
             this.Size = new System.Drawing.Size(213, 26);
             this.ResumeLayout(false);
 

@@ -207,7 +207,7 @@ namespace DownloadTool
             // 
             this.DisplayPanel.KeyDown += new System.Windows.Forms.KeyEventHandler(this.DisplayPanel_KeyDown);
             // 
-            this.DisplayPanel.MouseClick += new System.Windows.Forms.MouseEventHandler(this.panView_MouseClick);
+            this.DisplayPanel.MouseClick += new System.Windows.Forms.MouseEventHandler(this.displayPanel_MouseClick);
             // 
             this.DisplayPanel.MouseDown += new System.Windows.Forms.MouseEventHandler(this.displayPanel_MouseDown);
             // 
@@ -438,7 +438,7 @@ namespace DownloadTool
             this.UserKey1L.MouseDown += new System.Windows.Forms.MouseEventHandler(this.UserKey_MouseDown);
             this.UserKey1L.MouseUp += new System.Windows.Forms.MouseEventHandler(this.UserKey_MouseUp);
             // 
-            emulateModeTimer.Tick += new System.EventHandler(this.timer1_Tick);
+            emulateModeTimer.Tick += new System.EventHandler(this.emulateModeTimer_Tick);
             // 
             // Device2
             // 

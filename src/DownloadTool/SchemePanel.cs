@@ -34,7 +34,7 @@ namespace DownloadTool
 						block.Name = "Unit_" + (ListBlocks.Count + 1).ToString();
 					block.Click += new EventHandler(MainForm.MainF.viewElement_Click);
 					block.DoubleClick += new EventHandler(MainForm.MainF.viewElement_DoubleClicked);
-					(block as BaseBlock).ElementClicked += new EventHandler(MainForm.MainF.panView2_ElementClick);
+					(block as BaseBlock).ElementClicked += new EventHandler(MainForm.MainF.viewElement_ElementClicked);
 					if ((block.Location.X == 0) && (block.Location.Y == 0))
 					{
 						int cnt = ListBlocks.Count;

@@ -169,7 +169,7 @@ namespace DownloadTool
             viewElement_Click(sender, e);
         }
 
-        public void panView2_ElementClick(object sender, EventArgs e)
+        public void viewElement_ElementClicked(object sender, EventArgs e)
         {
             propertyGrid.SelectedObject = sender;
         }
