@@ -402,7 +402,7 @@ namespace DownloadTool
                 SizeF s = gr.MeasureString("1", _font);
                 gr.Dispose();
 
-                this.Height = (int)(ushort)(Math.Round((double)(s.Height), 0) + 1);
+                this.Height = (int)(Math.Round(s.Height, 0) + 1);
                 if (!MainForm.IsDesignMode) Refresh();
 
             }
@@ -670,7 +670,7 @@ namespace DownloadTool
                 case eTextType.HR_Text:
                 case eTextType.Color_HR_Text:
                     {   
-                        if (base.Text == "") res = string.Format("Text", "");
+                        if (base.Text == "") res = "Text";
                         else res = base.Text;
                         
                         break;
@@ -715,63 +715,63 @@ namespace DownloadTool
                 case eTextType.Number_C_Tsoll:
                 case eTextType.Color_Number_C_Tsoll:
                     if (MainForm.MainF.emulateMode) res = string.Format("{0}°C Tsoll", (MainVar.USER_VAR[(int)UserVariableID] / 10.0).ToString("F1"));
-                    else res = string.Format("22.7°C Tsoll");
+                    else res = "22.7°C Tsoll";
                     break;
 
                 case eTextType.Number_C_Tist:
                 case eTextType.Color_Number_C_Tist:
-                    res = string.Format("21.5°C Tist");
+                    res = "21.5°C Tist";
                     break;
 
                 case eTextType.Number_F_Tist:
                 case eTextType.Color_Number_F_Tist:
-                    res = string.Format("48.2°F Tist");
+                    res = "48.2°F Tist";
                     break;
 
                 case eTextType.Number_RH:
                 case eTextType.Color_Number_RH:
-                    res = string.Format("57% RH");
+                    res = "57% RH";
                     break;
 
                 case eTextType.Date:
                 case eTextType.Color_Date:
-                    res = string.Format("{0}", DateTime.Today.ToString("dd/MM/yyyy",CultureInfo.InvariantCulture));
+                    res = DateTime.Today.ToString("dd/MM/yyyy",CultureInfo.InvariantCulture);
                     break;
 
                 case eTextType.Time:
                 case eTextType.Color_Time:
-                    res = string.Format("{0}", DateTime.Now.ToString("HH:mm"));
+                    res = DateTime.Now.ToString("HH:mm");
                     break;
 
                 case eTextType.Number_F_Tsoll:
                 case eTextType.Color_Number_F_Tsoll:
                     if (MainForm.MainF.emulateMode) res = string.Format("{0}°F Tsoll", (32.0 + MainVar.USER_VAR[(int)UserVariableID] / 10.0 * 9.0 / 5.0).ToString("F1"));
-                    else res = string.Format("54.9°F Tsoll");
+                    else res = "54.9°F Tsoll";
                     break;
                 case eTextType.Text_AH:
                 case eTextType.Color_Text_AH:
-                    res = string.Format("18.5g/m³ AH");
+                    res = "18.5g/m³ AH";
                     break;
 
                 case eTextType.Color_Text_RH_Number:
-                    res = string.Format("57");
+                    res = "57";
                     break;
 
                 case eTextType.Color_Text_AH_Number:
-                    res = string.Format("8.5");
+                    res = "8.5";
                     break;
 
                 case eTextType.Text_Dewpoint_C:
                 case eTextType.Color_Text_Dewpoint_C:
-                    res = string.Format("15.1°C TP");
+                    res = "15.1°C TP";
                     break;
 
                 case eTextType.Color_Text_Dewpoint_C_Number:
-                    res = string.Format("15.1");
+                    res = "15.1";
                     break;
 
                 case eTextType.Color_Text_Dewpoint_F_Number:
-                    res = string.Format("75.2");
+                    res = "75.2";
                     break;
                 case eTextType.Fixed_Text_With_Color:
                     {
@@ -782,19 +782,19 @@ namespace DownloadTool
 
                 case eTextType.Color_Number_Text_C:
                     if (MainForm.MainF.emulateMode) res = string.Format("{0}°C", (MainVar.USER_VAR[(int)UserVariableID] / 10.0).ToString("F1"));
-                    else res = string.Format("21.8°C");
+                    else res = "21.8°C";
                     break;
                 case eTextType.Color_Text_CO2:
-                    res = string.Format("10500 ppm");
+                    res = "10500 ppm";
                     break;
                 case eTextType.Color_Text_Tist_C:
-                    res = string.Format("21.8°C");
+                    res = "21.8°C";
                     break;
                 case eTextType.Color_Text_Tist_C_Number:
-                    res = string.Format("21.8");
+                    res = "21.8";
                     break;
                 case eTextType.Color_Text_Tist_F_Number:
-                    res = string.Format("54.9");
+                    res = "54.9";
                     break;
                 case eTextType.Number_Percent:
                 case eTextType.Color_Number_Percent:
@@ -834,7 +834,7 @@ namespace DownloadTool
             SizeF s = gr.MeasureString("1", _font);
             gr.Dispose();
 
-            this.Height = (int)(ushort)(Math.Round((double)(s.Height), 0) + 1);
+            this.Height = (int)(Math.Round(s.Height, 0) + 1);
             if (!MainForm.IsDesignMode) Refresh();
         }
 
@@ -851,8 +851,8 @@ namespace DownloadTool
 
             if (this.Parent != null)
             {
-                float _tx = (float)-this.Left;
-                float _ty = (float)-this.Top;
+                float _tx = -this.Left;
+                float _ty = -this.Top;
                 int ic = this.Parent.Controls.GetChildIndex(this);
                 Rectangle r1 = new Rectangle(this.Left, this.Top, Width, this.Height);
                 for (int i = this.Parent.Controls.Count - 1; i > ic; i--)
