@@ -80,9 +80,9 @@ namespace DownloadTool
 
             iconList = _iconList;
 
-            isEEPROM_Clear = BinFile.Equals("RESET_CONFIGS_CMD");
-            isRead_Conf = BinFile.Equals("BOOT_READ_DATA_CMD");
-            isNoNeedWiteFS = BinFile.Equals("NO_NEED_WRITE_FS");
+            isEEPROM_Clear = BinFile.Equals(MainVar.Eeprom_Clear_Cmd);
+            isRead_Conf = BinFile.Equals(MainVar.Read_Conf_Cmd);
+            isNoNeedWiteFS = BinFile.Equals(MainVar.NoNeedWriteFS_Cmd);
 
             SetLang();
         }
@@ -342,7 +342,7 @@ namespace DownloadTool
                             itemnum = BitConverter.ToUInt16(res, 16);
                             param = res[18];
 
-                            allblocks = size / 200 + 1;
+                            allblocks = size / maxdatalen + 1;
                             transfered = 1;
 
                             this.Invoke(new MethodInvoker(() =>
@@ -518,7 +518,7 @@ namespace DownloadTool
                 if (!WriteSlider(screen.Slider, screen, slaveId)) return false;
 
             int cnt = 0;
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < DisplayPanel.MAX_ICON_CNT; i++)
             {
                 int idx = -1;
                 if (cnt < screen.ListIcon.Count)
@@ -542,7 +542,7 @@ namespace DownloadTool
             }
 
             cnt = 0;
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < DisplayPanel.MAX_TEXT_CNT; i++)
             {
                 int idx = -1;
                 if (cnt < screen.ListText.Count)
@@ -1199,7 +1199,7 @@ namespace DownloadTool
                 icon.IconType = (eIconType)rdData[0];
                 if (icon.IconType == eIconType.Disabled) return true;
 
-                icon.Location = new Point((int)rdData[1], (int)rdData[2]);
+                icon.Location = new Point(rdData[1], rdData[2]);
                 icon.UserVariableID = (eUserVarId)rdData[3];
                 icon.Picture_Id_1 = rdData[4];
                 icon.Picture_Id_2 = rdData[5];
@@ -1214,7 +1214,7 @@ namespace DownloadTool
 
                 icon.Click += new EventHandler(MainForm.MainF.viewElement_Click);
                 icon.DoubleClick += new EventHandler(MainForm.MainF.viewElement_DoubleClicked);
-                icon.ElementClicked += new EventHandler(MainForm.MainF.panView2_ElementClick);
+                icon.ElementClicked += new EventHandler(MainForm.MainF.viewElement_ElementClicked);
                 icon.Name = "Icon_" + (idx + 1);
 
                 screen.AddElement(icon);
@@ -1243,7 +1243,7 @@ namespace DownloadTool
 
                 txt.Units = rdData[offset++];
                 txt.FontSize = (eFontSize)rdData[offset++];
-                txt.Location = new Point((int)rdData[offset++], (int)rdData[offset++]);
+                txt.Location = new Point(rdData[offset++], rdData[offset++]);
                 txt.Width = rdData[offset++];
 
                 if (MainVar.DevType == eDevType.Leonis)
@@ -1278,7 +1278,7 @@ namespace DownloadTool
 
                 txt.Click += new EventHandler(MainForm.MainF.viewElement_Click);
                 txt.DoubleClick += new EventHandler(MainForm.MainF.viewElement_DoubleClicked);
-                txt.ElementClicked += new EventHandler(MainForm.MainF.panView2_ElementClick);
+                txt.ElementClicked += new EventHandler(MainForm.MainF.viewElement_ElementClicked);
                 txt.Name = "Text_" + (idx + 1);
 
                 screen.AddElement(txt);
@@ -1372,13 +1372,13 @@ namespace DownloadTool
             if (screen.Slider != null)
                 if (!_localReadSlider(screen.Slider, screen, addr)) return false;
 
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < DisplayPanel.MAX_ICON_CNT; i++)
             {
                 Thread.Sleep(1); Application.DoEvents();
                 if (!_localReadIcon(null, i, screen, addr)) return false;
             }
 
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < DisplayPanel.MAX_TEXT_CNT; i++)
             {
                 Thread.Sleep(1);
                 Application.DoEvents();
@@ -1844,8 +1844,8 @@ namespace DownloadTool
 
                     currentstate = 0;
                     eraseTime = 0;
-                    int maxPageType = ((tmp.Length / 0x1000) + 1);
-                    AllEraseTime = maxPageType * 0.05;
+                    int pageCount = ((tmp.Length / 0x1000) + 1);
+                    AllEraseTime = pageCount * 0.05;
 
                     UpdateLabels(false);
                     Application.DoEvents();
@@ -1859,14 +1859,14 @@ namespace DownloadTool
 
                     prBar.Visible = true;
                     prBar.Minimum = 0;
-                    prBar.Maximum = maxPageType;
+                    prBar.Maximum = pageCount;
                     prBar.Value = 0;
                     prBar.Step = 1;
                     prBar.Refresh();
 
                     DateTime erstart = DateTime.Now;
 
-                    for (int i = 1; i <= maxPageType; i++)
+                    for (int i = 1; i <= pageCount; i++)
                     {
                         if (i < prBar.Maximum)
                         {
@@ -1901,7 +1901,6 @@ namespace DownloadTool
                     if (terminate) return false;
 
                     Thread.Sleep(500);
-                    int pr = 0, fl = 0;
 
 
                     prBar.Visible = true;

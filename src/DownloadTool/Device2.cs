@@ -907,7 +907,7 @@ namespace DownloadTool
             {
                 d.DisplayPanel.ForeColor = _dayTextColor;
                 d.DisplayPanel.BackColor = _dayDisplayColor;
-                d.DisplayPanel.BorderStyle = (BorderStyle)(Config.Instance.DeviceTheme == 0? 0:1);
+                d.DisplayPanel.BorderStyle = Config.Instance.DeviceTheme == 0 ? BorderStyle.None : BorderStyle.FixedSingle;
 
                 foreach (ViewText vt in d.DisplayPanel.ListText)
                 {
@@ -1618,7 +1618,7 @@ namespace DownloadTool
         {
             int varIdx = (int)button.UserVariableID;
             int value = MainVar.USER_VAR[varIdx];
-            int keyIdx = ((int)button.Tag - 319) / 5;
+            int keyIdx = ((int)button.Tag - MainVar.KeysStartReg) / MainVar.KeyRegsCnt;
             switch (button.ButtonType)
             {
                 case eButtonType.Disabled:
@@ -1715,7 +1715,7 @@ namespace DownloadTool
             if (value < button.MinValue)
                 value = button.MinValue;
             MainVar.USER_VAR[varIdx] = (short)value;
-            if (varIdx == 39)
+            if (varIdx == MainVar.UserVarCnt - 1)
             {
                 MainForm.MainF.EmulateMode_ChangeActiveScreen(value);
             }
@@ -1759,7 +1759,7 @@ namespace DownloadTool
             SelectedElement = SelectedElement;
         }
 
-        private void panView2_ElementClick(object sender, EventArgs e)
+        private void viewElement_ElementClicked(object sender, EventArgs e)
         {
             propertyGrid.SelectedObject = sender;
         }
@@ -1771,7 +1771,7 @@ namespace DownloadTool
             icon.Location = LastLocation;
             icon.Click += new EventHandler(viewElement_Click);
             icon.DoubleClick += new EventHandler(viewElement_DoubleClicked);
-            icon.ElementClicked += new EventHandler(panView2_ElementClick);
+            icon.ElementClicked += new EventHandler(viewElement_ElementClicked);
             return icon;
         }
 
@@ -1791,7 +1791,7 @@ namespace DownloadTool
             viewText.Location = LastLocation;
             viewText.Click += new EventHandler(viewElement_Click);
             viewText.DoubleClick += new EventHandler(viewElement_DoubleClicked);
-            viewText.ElementClicked += new EventHandler(panView2_ElementClick);
+            viewText.ElementClicked += new EventHandler(viewElement_ElementClicked);
             viewText.FontSize = eFontSize.F8;
             viewText.Width = 60;
             viewText.TextColor = DayTextColor;
@@ -1830,7 +1830,7 @@ namespace DownloadTool
             SelectedElement = null;
         }
 
-        private void panView_MouseClick(object sender, MouseEventArgs e)
+        private void displayPanel_MouseClick(object sender, MouseEventArgs e)
         {
             if (propertyGrid != null)
             {
@@ -2046,7 +2046,7 @@ namespace DownloadTool
             }
         }
 
-        private void timer1_Tick(object sender, EventArgs e)
+        private void emulateModeTimer_Tick(object sender, EventArgs e)
         {
             double nowMS = (DateTime.Now - DateTime.MinValue).TotalMilliseconds;
             if (EmulateMode_UserButtonPressed)
